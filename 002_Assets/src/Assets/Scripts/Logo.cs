@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Logo : MonoBehaviour
+{
+	private void TapToStart()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PanelMain : MonoBehaviour
+{
+	private void AnimCallback()
+	{
+		base.GetComponent<Animation>().Play("char");
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Assets.Scripts
+{
+	internal class SerialazableAttribute : Attribute
+	{
+	}
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class TouchController : MonoBehaviour
+{
+	[SerializeField] private Camera _camera;
+	
+	private Food _target;
+	
+	private void Raycast(Touch touch)
+	{
+		RaycastHit hit;
+		if(Physics.Raycast(_camera.ScreenPointToRay(touch.position), out hit)){
+			_target = hit.collider.GetComponent<Food>();
+			if(_target != null)
+				_target.PauseMove(true);
+		}
+	}
+	
+	void Update ()
+	{
+		if(Input.touchCount == 0) return;
+		
+		Touch stamp = Input.GetTouch(0);
+		
+		switch(stamp.phase){
+			case TouchPhase.Began: Raycast(stamp); break;
+			case TouchPhase.Moved:
+			case TouchPhase.Stationary:
+				if(stamp.phase == TouchPhase.Moved && _target == null){ Raycast(stamp); }
+				if(_target != null){
+					Vector3 position = _camera.ScreenToWorldPoint(stamp.position);
+					position.z = _target.transform.position.z;
+					_target.transform.position = position;
+				}
+				break;
+			case TouchPhase.Ended:
+			case TouchPhase.Canceled:
+				if(_target != null){
+					_target.PauseMove(false);
+				}
+				break;
+			
+			default: break;
+		}
+		
+	}
+}

@@ -1,0 +1,83 @@
+using UnityEngine;
+using System.Collections;
+
+[ExecuteInEditMode]
+public class Moover : MonoBehaviour
+{
+    public float Deceleration = 150f;
+
+    [SerializeField]
+    Transform target;
+
+    bool isScrolling;
+    float time;
+    float speed;
+    float distance;
+    Vector3 lastMousePos = Vector3.zero;
+    Vector3 touchDelta = new Vector3(0, 0, 0);
+
+    void Update()
+    {
+
+        if (Input.GetMouseButtonDown(0))
+        {
+            isScrolling = true;
+            lastMousePos = Input.mousePosition;
+            touchDelta = Vector3.zero;
+            time = Time.time;
+            distance = 0;
+            StopCoroutine("ScrollEnd");
+        }
+
+        if (Input.GetMouseButtonUp(0))
+        {
+            isScrolling = false;
+            touchDelta = Vector3.zero;
+            lastMousePos = Vector3.zero;
+            time = Time.time - time;
+            StartCoroutine("ScrollEnd", CalcSpeed(time, distance));
+        }
+
+        var currentMousePosition = Input.mousePosition;
+
+        if (isScrolling)
+        {
+            touchDelta = currentMousePosition - lastMousePos;
+            lastMousePos = currentMousePosition;
+            distance += touchDelta.y;
+        }
+
+        Vector3 tmp = target.transform.position;
+
+        if ((tmp.y + touchDelta.y) > 716 || (tmp.y + touchDelta.y) < 40)
+            return;
+
+        target.transform.position += new Vector3(0, touchDelta.y, 0);
+    }
+
+
+    float CalcSpeed(float time, float distance)
+    {
+        return distance / time;
+    }
+
+    IEnumerator ScrollEnd(float speed)
+    {
+        print(speed);
+        float t = 1;
+
+        while (t > 0)
+        {
+            Vector3 targetPos = target.transform.position;
+            Deceleration = Deceleration * t;
+
+            if ((targetPos.y + Deceleration * Time.deltaTime) > 716 || (targetPos.y - Deceleration * Time.deltaTime) < 40)
+                yield break;
+            Vector3 pos = transform.position;
+            t -= Time.deltaTime;
+            targetPos.y += speed * Time.deltaTime;
+            target.transform.position = targetPos;
+            yield return null;
+        }
+    }
+}
