@@ -1,0 +1,7 @@
+public enum FoodType
+{
+    NONE,
+    GOOD,
+    BAD,
+    UPDATE
+}

@@ -1,0 +1,22 @@
+// The game's content that Unity would load from scene and prefab files: the Resources, the
+// prefabs and one builder per scene, made in code with placeholder art.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Content
+{
+    public static void Register()
+    {
+    }
+
+    // What `look` prints after an object's name: a label's text, a sprite's frame.
+    public static string Describe(GameObject go)
+    {
+        string s = "";
+        exSpriteFont label = go.GetComponent<exSpriteFont>();
+        if (label != null) s += " \"" + label.text + "\"";
+        exSprite sprite = go.GetComponent<exSprite>();
+        if (sprite != null && sprite.frameName != null) s += " [" + sprite.frameName + "]";
+        return s;
+    }
+}
