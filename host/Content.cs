@@ -5,9 +5,20 @@ using UnityEngine;
 
 public static partial class Content
 {
+    // Registers the Resources, prefabs and scene builders, once, before the first scene.
     public static void Register()
     {
+        _atlases.Clear();
+        RegisterData();
+        RegisterMenu();
+        RegisterLevel();
+        RegisterEx2d();
     }
+
+    static partial void RegisterData();
+    static partial void RegisterMenu();
+    static partial void RegisterLevel();
+    static partial void RegisterEx2d();
 
     // What `look` prints after an object's name: a label's text, a sprite's frame.
     public static string Describe(GameObject go)
