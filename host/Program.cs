@@ -148,7 +148,8 @@ public static class Host
     static void Print(GameObject go, int depth)
     {
         if (!go.activeInHierarchy) return;
-        Console.WriteLine(new string(' ', depth * 2) + go.name + Content.Describe(go));
+        Vector3 at = go.transform.position;
+        Console.WriteLine(new string(' ', depth * 2) + go.name + Content.Describe(go) + " at (" + Mathf.RoundToInt(at.x) + ", " + Mathf.RoundToInt(at.y) + ")");
         foreach (Transform c in go.transform) Print(c.gameObject, depth + 1);
     }
 }

@@ -8,6 +8,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject _gameObject;
+        internal bool _engineEnabled;
 
         public GameObject gameObject { get { return _gameObject; } }
         public Transform transform { get { return _gameObject.transform; } }
@@ -35,8 +36,9 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
         public bool CompareTag(string tag) { return _gameObject.tag == tag; }
 
-        // Engine components that run each frame (animations, particles) override this.
+        // Engine components that run each frame (animations, particles) override these.
         internal virtual void EngineUpdate() { }
+        internal virtual void EngineEnable() { }
     }
 
     public class Behaviour : Component

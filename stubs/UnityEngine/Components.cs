@@ -131,7 +131,6 @@ namespace UnityEngine
         public AnimationClip clip;
         public List<AnimationClip> clips = new List<AnimationClip>();
         public bool playAutomatically = true;
-        bool _autoPlayed;
         AnimationClip _playing;
         float _time;
 
@@ -148,7 +147,6 @@ namespace UnityEngine
                 Debug.LogWarning("The animation state " + name + " could not be played because it couldn't be found!");
                 return false;
             }
-            _autoPlayed = true;
             _playing = c;
             _time = 0f;
             return true;
@@ -161,13 +159,13 @@ namespace UnityEngine
             if (IsPlaying(name)) _playing = null;
         }
 
+        internal override void EngineEnable()
+        {
+            if (playAutomatically && clip != null) Play();
+        }
+
         internal override void EngineUpdate()
         {
-            if (!_autoPlayed)
-            {
-                _autoPlayed = true;
-                if (playAutomatically && clip != null) Play();
-            }
             if (_playing == null) return;
             AnimationClip c = _playing;
             float from = _time;
@@ -242,7 +240,7 @@ namespace UnityEngine
         public float duration = 1f;
         public bool loop;
         public bool playOnAwake = true;
-        bool _started, _playing;
+        bool _playing;
         float _playTime, _toEmit;
         readonly List<float> _deaths = new List<float>();
 
@@ -253,7 +251,7 @@ namespace UnityEngine
 
         public void Play()
         {
-            _started = _playing = true;
+            _playing = true;
             _playTime = 0f;
         }
 
@@ -267,13 +265,13 @@ namespace UnityEngine
 
         public bool IsAlive() { return _deaths.Count > 0 || _playing; }
 
+        internal override void EngineEnable()
+        {
+            if (playOnAwake) Play();
+        }
+
         internal override void EngineUpdate()
         {
-            if (!_started)
-            {
-                _started = true;
-                if (playOnAwake) Play();
-            }
             _deaths.RemoveAll(t => t <= Time.time);
             if (!_playing) return;
             _playTime += Time.deltaTime;

@@ -165,7 +165,13 @@ namespace UnityEngine
         internal static void Wake(Component c)
         {
             MonoBehaviour mb = c as MonoBehaviour;
-            if (_building > 0 || mb == null || mb._awoken || mb._destroyed || !c.gameObject.activeInHierarchy || c.gameObject.IsAsset) return;
+            if (_building > 0 || c._destroyed || !c.gameObject.activeInHierarchy || c.gameObject.IsAsset) return;
+            if (mb == null && !c._engineEnabled)
+            {
+                c._engineEnabled = true;
+                c.EngineEnable();
+            }
+            if (mb == null || mb._awoken) return;
             mb._awoken = true;
             Call(mb, "Awake");
             if (mb.enabled && !mb._destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable");
@@ -201,12 +207,14 @@ namespace UnityEngine
                         if (mb._awoken && mb.enabled) Call(mb, "OnDisable");
                     foreach (Coroutine co in _coroutines)
                         if (co._owner.gameObject == h[i]) co._done = true;
+                    foreach (Component c in h[i]._components) c._engineEnabled = false;
                 }
                 else if (!before[i] && after && _building == 0 && !h[i].IsAsset)
                 {
-                    foreach (MonoBehaviour mb in h[i]._components.OfType<MonoBehaviour>().ToList())
+                    foreach (Component c in h[i]._components.ToList())
                     {
-                        if (!mb._awoken) Wake(mb);
+                        MonoBehaviour mb = c as MonoBehaviour;
+                        if (mb == null || !mb._awoken) Wake(c);
                         else if (mb.enabled) Call(mb, "OnEnable");
                     }
                 }

@@ -10,11 +10,11 @@ public class example : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKey("left") && (Speed < MaxSpeed))
+        if (Input.GetKey("left") && (Speed > -MaxSpeed))
         {
             Speed = Speed - Acceleration * Time.deltaTime;
         }
-        else if (Input.GetKey("right") && (Speed > -MaxSpeed))
+        else if (Input.GetKey("right") && (Speed < MaxSpeed))
         {
             Speed = Speed + Acceleration * Time.deltaTime;
         }

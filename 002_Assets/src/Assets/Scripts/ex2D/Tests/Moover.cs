@@ -71,7 +71,7 @@ public class Moover : MonoBehaviour
             Vector3 targetPos = target.transform.position;
             Deceleration = Deceleration * t;
 
-            if ((targetPos.y + Deceleration * Time.deltaTime) > 716 || (targetPos.y - Deceleration * Time.deltaTime) < 40)
+            if ((targetPos.y + speed * Time.deltaTime) > 716 || (targetPos.y + speed * Time.deltaTime) < 40)
                 yield break;
             Vector3 pos = transform.position;
             t -= Time.deltaTime;

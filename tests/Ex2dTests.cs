@@ -1,0 +1,87 @@
+// J20, the "ex2d" scene, and the rules it rests on: the Mover pool, Moover's bounds, the
+// screenshot's name.
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class Ex2dTests
+{
+    static int Number(string output, string pattern)
+    {
+        return int.Parse(Regex.Matches(output, pattern).Last().Groups[1].Value);
+    }
+
+    [Fact]
+    public void J20_TheEx2dSceneRunsItsScripts()
+    {
+        using (var p = new Play(RuntimePlatform.Android))
+        {
+            string loaded = p.Do("scene ex2d", "wait 0.1");
+            Assert.Matches(@"\[sound\] \S+", loaded);   // FoodMessage's good-food sound
+            string o = p.Do("drag 120 180 200 500 0.5", "look food", "down right", "wait 1", "up right", "look hat",
+                "tap", "wait 2.5", "gui Roll", "wait 3", "look", "click appstore", "click buy", "look itemHat", "click close");
+            Assert.Contains("food [apple] at (-120, 20)", o);             // touch-dragged to the finger
+            Assert.True(Number(o, "hat \\[shapka\\] at \\((-?\\d+), -100\\)") > 0); // the right arrow moved the hat
+            Assert.InRange(Number(o, "score \"(\\d+)\""), 1000, 100000);
+            Assert.Contains("[text field player_name] name", o);
+            Assert.Contains("OpenURL: https://itunes.apple.com/", o);
+            Assert.Contains("buy [Yellow-BTN]", o);
+            Assert.Contains("price \"     Sold\"", o);
+            Assert.Equal("", p.Do("look splash"));
+            Assert.Contains("child", p.Do("look activeChild"));
+        }
+    }
+
+    [Fact]
+    public void AMoverGoesBackToThePoolAfterTwoSeconds()
+    {
+        using (var p = new Play())
+        {
+            p.Do("scene ex2d", "tap", "wait 1.9");
+            GameObject mover = World.Live().Single(g => g.name == "Mover(Clone)0");
+            Assert.True(mover.activeSelf);
+            Assert.True(Spawner.spawner.activeCachedObjects[mover]);
+            p.Do("wait 0.2");
+            Assert.False(mover.activeSelf);
+            Assert.True(mover);   // pooled, not destroyed
+            Assert.False(Spawner.spawner.activeCachedObjects[mover]);
+        }
+    }
+
+    [Fact]
+    public void MooverScrollsItsTargetWithinItsBounds()
+    {
+        using (var p = new Play())
+        {
+            p.Do("scene ex2d", "drag 320 100 320 900 4");
+            Transform target = Host.Find("target").transform;
+            Assert.InRange(target.position.y, 700f, 716f);
+            p.Do("drag 320 900 320 100 4", "wait 1");
+            Assert.InRange(target.position.y, 40f, 60f);
+        }
+    }
+
+    [Fact]
+    public void AScreenshotDoesNotOverwriteAnExistingFile()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "shots-" + System.Guid.NewGuid());
+        string cwd = Directory.GetCurrentDirectory();
+        Directory.CreateDirectory(dir);
+        try
+        {
+            Directory.SetCurrentDirectory(dir);
+            File.WriteAllText("screenshot1.png", "mine");
+            using (var p = new Play())
+                p.Do("scene ex2d", "down F9", "up F9");
+            Assert.Equal("mine", File.ReadAllText("screenshot1.png"));
+            Assert.True(File.Exists("screenshot2.png"));
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(cwd);
+            Directory.Delete(dir, true);
+        }
+    }
+}
