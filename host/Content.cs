@@ -28,6 +28,11 @@ public static partial class Content
         if (label != null) s += " \"" + label.text + "\"";
         exSprite sprite = go.GetComponent<exSprite>();
         if (sprite != null && sprite.frameName != null) s += " [" + sprite.frameName + "]";
+        Renderer renderer = go.GetComponent<Renderer>();
+        exPlane plane = go.GetComponent<exPlane>();
+        if (renderer != null && !renderer.enabled || plane != null && !plane.enabled) s += " (hidden)";
+        exSpriteAnimation anim = go.GetComponent<exSpriteAnimation>();
+        if (anim != null && anim.IsPlaying()) s += " playing " + anim.currentClipName;
         return s;
     }
 }

@@ -87,11 +87,15 @@ public static class Host
     }
 
     // The active object of that name, or of that path "A/B" (each name the parent of the next);
-    // the newest where several match.
+    // the newest where several match, or the Nth made with "NAME#N".
     public static GameObject Find(string path)
     {
+        int n = 0;
+        int hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n)) path = path.Substring(0, hash);
         string[] names = path.Split('/');
-        return World.Live().Where(g => g.activeInHierarchy && Matches(g.transform, names, names.Length - 1)).LastOrDefault();
+        GameObject[] found = World.Live().Where(g => g.activeInHierarchy && Matches(g.transform, names, names.Length - 1)).ToArray();
+        return n > 0 ? found.ElementAtOrDefault(n - 1) : found.LastOrDefault();
     }
 
     static bool Matches(Transform t, string[] names, int i)

@@ -56,7 +56,8 @@ public class NewMenu : MonoBehaviour
 
     private void BtnShopOnUp()
     {
-        _popupShop.ShowShop();
+        // Show slides the shop in from where PopupCore's Hide parks it (ShowShop would leave it there)
+        _popupShop.Show();
     }
 
     public void GetMenu()
