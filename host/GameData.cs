@@ -137,7 +137,7 @@ public static partial class Content
     }
 
     // A Tip popup: shown and hidden by its clips; back closes it; t21 opens the achievements,
-    // the "atomic" (t14-t17) and "iron" (t10-t13) tips the updates or the hats of the shop.
+    // t10-t20 the shop: the updates ("atomic" t14-t17, and t19: no update bought yet) or the hats.
     static Tip TipPrefab(TipType type)
     {
         GameObject go = World.Prefab(() =>
@@ -152,10 +152,10 @@ public static partial class Content
             Set(tip, "_type", type);
             Set(tip, "_btnBack", Button("tipBack", panel.transform, 200f, -300f));
             if (type == TipType.t21) Set(tip, "ach", Button("tipAch", panel.transform, -200f, -300f));
-            else if (type >= TipType.t10 && type <= TipType.t17)
+            else if (type >= TipType.t10)
             {
                 Set(tip, "shop", Button("tipShop", panel.transform, -200f, -300f));
-                Set(tip, "update", type >= TipType.t14);
+                Set(tip, "update", type >= TipType.t14 && type <= TipType.t17 || type == TipType.t19);
             }
             return root;
         });

@@ -319,7 +319,6 @@ public class Game : MonoBehaviour
                             _cheburekPlayer.Spit();
                             _nGoodFood++;
                             Cheburek.Instance.SwallowBad();
-                            Stats.instance.CheckForAchivments(flyingFood);
 
                             if (!_tutorial)
                             {
