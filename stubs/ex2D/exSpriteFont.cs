@@ -50,7 +50,7 @@ public class exSpriteFont : exPlane
         get { return GetComponent<MeshFilter>(); }
     }
 
-    // No mesh is built here: the text is kept as it is set. (Takes any Object, so a Mesh too.)
+    // No mesh is built here: the text is kept as it is set.
     public void ForceUpdateMesh(Mesh mesh)
     {
     }
