@@ -112,11 +112,11 @@ public static partial class Content
             tipText = new TipSettings { _tipText = "" },
             tasksList = new List<TaskSettings>(),
         };
-        l.roundTime = l.withWater ? 60 : 0;
         l.bombFrequency = i == 0 ? 0 : 5;
         l.pillFrequency = 5;
         // Weights sum to 100: the task foods, two other good foods and three bad things.
         string[] tasks = surv ? new string[0] : Enumerable.Range(0, 1 + n % 3).Select(k => _good[(i + k * 5) % _good.Length]).ToArray();
+        l.roundTime = l.withWater ? 45 + 15 * tasks.Length : 0;   // 60 s for one task, 15 s more for each further one
         string[] others = _good.Where(g => !tasks.Contains(g)).Skip(i % 6).Take(2).ToArray();
         string[] bad = Enumerable.Range(0, 3).Select(k => _bad[(i + k * 3) % _bad.Length]).ToArray();
         float left = 100f - l.bombFrequency - l.pillFrequency - 30f;

@@ -142,6 +142,7 @@ public static partial class Content
         {
             GameObject go = FxSprite("water_drops", "fx", "rain");
             Particles(go, true).loop = true;
+            Sprite("drop", go.transform, "fx", "drop", 0f, 300f);   // a drop up the rain's line: its place shows the tilt
             return go;
         });
         LevelResource("bubble", () => FxSprite("bubble", "fx", "bubble"));

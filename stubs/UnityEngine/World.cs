@@ -27,9 +27,11 @@ namespace UnityEngine
 
         // ---- host-facing API ----
 
-        // Forgets every object, scene, resource and input; time starts again (tests).
+        // Ends the scene's objects (OnDisable, OnDestroy), forgets every object, scene, resource
+        // and input; time starts again (tests).
         public static void Reset()
         {
+            foreach (GameObject go in Live().Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
             foreach (GameObject go in _objects) Forget(go);
             foreach (Object o in _resources.Values) if (o is GameObject) foreach (GameObject g in ((GameObject)o).Hierarchy()) Forget(g);
             _objects.Clear();

@@ -245,7 +245,7 @@ public class Game : MonoBehaviour
         else
             acceleration = Input.GetAxis("Horizontal");
 
-        if (acceleration != _lastAcceleration && Mathf.Abs(acceleration - _lastAcceleration) > 0.05f && Mathf.Abs(acceleration) < 0.05f)
+        if (acceleration != _lastAcceleration && Mathf.Abs(acceleration - _lastAcceleration) > 0.05f)
         {
             if (acceleration != _lastAcceleration)
                 _lastAcceleration = acceleration;
@@ -771,6 +771,7 @@ public class Game : MonoBehaviour
 
     private IEnumerator cor_Water_End()
     {
+        _isRunning = false;
         StopCoroutine("cor_Water");
 
         float t, currentTime = t = 0.0f;

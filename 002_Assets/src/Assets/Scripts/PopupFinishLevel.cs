@@ -118,7 +118,7 @@ public class PopupFinishLevel : PopupCore
             _lblCandy.text = "+" + (Game.candyCollect + Game.candyAwarded);
         }
 
-        _btnNext.gameObject.SetActive(_isWin);
+        _btnNext.gameObject.SetActive(_isWin && Stats.instance.currentLevel % 16 != 15);   // a zone's end leads on through the map
     }
 
     private void SaveResult()
