@@ -30,7 +30,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() where T : class { return _gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : class { return _gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T[] GetComponents<T>() where T : class { return _gameObject.GetComponents<T>(); }
         public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
@@ -61,8 +60,6 @@ namespace UnityEngine
     {
         internal bool _awoken;
         internal bool _started;
-
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return World.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return World.StartCoroutine(this, methodName, null, false); }

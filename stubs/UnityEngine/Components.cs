@@ -244,10 +244,8 @@ namespace UnityEngine
         float _playTime, _toEmit;
         readonly List<float> _deaths = new List<float>();
 
-        // How many it has emitted in all (the host's `look`).
-        public int emitted { get; private set; }
-        public int particleCount { get { return _deaths.Count; } }
         public bool isPlaying { get { return _playing; } }
+
 
         public void Play()
         {
@@ -260,7 +258,6 @@ namespace UnityEngine
         public void Emit(int count)
         {
             for (int i = 0; i < count; i++) _deaths.Add(Time.time + startLifetime);
-            emitted += count;
         }
 
         public bool IsAlive() { return _deaths.Count > 0 || _playing; }

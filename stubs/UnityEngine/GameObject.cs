@@ -27,11 +27,6 @@ namespace UnityEngine
             World.Register(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         public Transform transform { get { return _transform; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return _activeSelf; } }
@@ -101,8 +96,6 @@ namespace UnityEngine
                 .SelectMany(g => g._components.OfType<T>()).ToArray();
         }
 
-        public T[] GetComponents<T>() where T : class { return _components.OfType<T>().ToArray(); }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
@@ -138,7 +131,5 @@ namespace UnityEngine
         {
             return World.Live().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
     }
 }

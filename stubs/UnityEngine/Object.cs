@@ -18,8 +18,6 @@ namespace UnityEngine
             set { _name = value; }
         }
 
-        public int GetInstanceID() { return _id; }
-
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o._destroyed; }
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
@@ -52,15 +50,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in World.Live())
-                if (go.activeInHierarchy)
-                    foreach (Component c in go._components)
-                        if (c is T) return c as T;
-            return null;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeScale = 1f;
-        public static int frameCount { get { return World.frameCount; } }
 
         internal static void Reset()
         {
@@ -64,8 +63,6 @@ namespace UnityEngine
                 "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg=="));
             Console.WriteLine("CaptureScreenshot: " + filename);
         }
-
-        public static void Quit() { World.Quit(); }
     }
 
     public static class PlayerPrefs
@@ -83,7 +80,6 @@ namespace UnityEngine
                 foreach (JsonProperty p in doc.RootElement.EnumerateObject())
                 {
                     if (p.Value.ValueKind == JsonValueKind.String) _values[p.Name] = p.Value.GetString();
-                    else if (p.Value.GetRawText().Contains('.')) _values[p.Name] = p.Value.GetSingle();
                     else _values[p.Name] = p.Value.GetInt32();
                 }
         }
@@ -92,15 +88,11 @@ namespace UnityEngine
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { object v; return _values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { object v; return _values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { object v; return _values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static bool HasKey(string key) { return _values.ContainsKey(key); }
         public static void SetInt(string key, int value) { _values[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { _values[key] = value; Save(); }
         public static void SetString(string key, string value) { _values[key] = value; Save(); }
-        public static void DeleteKey(string key) { _values.Remove(key); Save(); }
         public static void DeleteAll() { _values.Clear(); Save(); }
 
         public static void Save()
@@ -113,11 +105,6 @@ namespace UnityEngine
                 foreach (KeyValuePair<string, object> p in All)
                 {
                     if (p.Value is int) w.WriteNumber(p.Key, (int)p.Value);
-                    else if (p.Value is float)
-                    {
-                        w.WritePropertyName(p.Key);
-                        w.WriteRawValue(((float)p.Value).ToString("0.0#######", System.Globalization.CultureInfo.InvariantCulture));
-                    }
                     else w.WriteString(p.Key, (string)p.Value);
                 }
                 w.WriteEndObject();
