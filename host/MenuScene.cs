@@ -1,4 +1,4 @@
-// The "menu" scene (the first scene: main menu, zone map, level icons, shop, menu character,
+// The "start" scene (Stats), the "menu" scene (main menu, zone map, level icons, shop, menu character,
 // falling food) and the Resources the menu side loads by name: audioPlayer, popupConfirm,
 // popupConfirmLevel, popupItem, empty, button_surv and one per hat.
 using System;
@@ -21,6 +21,7 @@ public static partial class Content
         MenuRes("empty", () => Label("empty", null, "empty", 0f, -77f).gameObject);
         MenuRes("button_surv", SurvButtonPrefab);
         foreach (string hat in ShopItems.Take(4)) MenuRes(hat, () => HatPrefab(hat));
+        World.RegisterScene("start", BuildStart);
         World.RegisterScene("menu", BuildMenu);
     }
 
@@ -38,6 +39,14 @@ public static partial class Content
     static exSprite[] Stars(Transform parent, string atlas)
     {
         return Enumerable.Range(1, 3).Select(i => Sprite("star" + i, parent, atlas, "little_star_empty", -60f + 30f * i, -50f)).ToArray();
+    }
+
+    // The first scene: Stats, which keeps itself across loads, starts here before the menu's shop
+    // builds its achievements list; then it loads "menu" (whose own Stats destroys itself).
+    static void BuildStart()
+    {
+        BuildStats();
+        Add<LoadingScreen>(Obj("LoadingScreen")).levelName = "menu";
     }
 
     static void BuildMenu()

@@ -1,6 +1,6 @@
 // The game's start: Unity's player would load the first scene and run frames; here the host
-// registers the prefabs, Resources and scene builders (Content), loads "menu" and reads typed
-// commands, one a line, until end of input or `quit`.
+// registers the prefabs, Resources and scene builders (Content), loads "start", whose first frame
+// loads "menu", and reads typed commands, one a line, until end of input or `quit`.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,7 +16,8 @@ public static class Host
         if (seed.HasValue) UnityEngine.Random.InitState(seed.Value);
         Application.platform = platform;
         Content.Register();
-        World.LoadScene("menu");
+        World.LoadScene("start");
+        World.Step();
     }
 
     public static int Main(string[] args)

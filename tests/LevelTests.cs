@@ -311,5 +311,20 @@ public class LevelTests
             Assert.Equal(money + 50, PlayerPrefs.GetInt("money"));
             Assert.Equal(1, PlayerPrefs.GetInt("草莓isSold"));
         }
+
+        // A restart with saved counters, before any level: the list shows them and pays once.
+        string path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+        File.WriteAllText(path, "{\"草莓\": 1, \"100草莓\": 100, \"money\": 5, \"shapkaisBought\": 1, \"shapkaisEquipped\": 1}");
+        using (var p = new Play(RuntimePlatform.LinuxPlayer, path))
+        {
+            Assert.Contains("shapka(Clone)", p.Do("wait 0.5", "look Cheburek2"));
+            p.Do("click Shop", "wait 1", "click achievements", "wait 0.5");
+            Assert.EndsWith("2 /16", Text("rank"));
+            Assert.Contains("progressLbl \"进度 100/100\"", p.Do("look achPanel"));
+            GameObject reward = Host.Find("reward#1");
+            Press(reward);
+            Press(reward);
+            Assert.Equal(55, PlayerPrefs.GetInt("money"));
+        }
     }
 }
