@@ -61,7 +61,8 @@ public static partial class Content
         Timer timer = Add<Timer>(Obj("Timer", null, 0f, 430f));
         timer.ff = Add<exSpriteFont>(timer.gameObject);
         Set(Add<TipPrefabHolder>(Obj("TipPrefabHolder")), "tips", Tips.ConvertAll(t => t.gameObject).ToArray());
-        Set(Add<Spawner>(Obj("Spawner")), "caches", new[] { new ObjectCache { prefab = _flyPrefab, cacheSize = 4 } });
+        Set(Add<Spawner>(Obj("Spawner")), "caches", new[] { new ObjectCache { prefab = _flyPrefab, cacheSize = 4 },
+            new ObjectCache { prefab = _flyingFoodPrefab, cacheSize = 4 } });
 
         Set(game, "_isSurvival", false);
         Set(game, "_animCurve", new AnimationCurve(new Keyframe(0f, -750f), new Keyframe(1f, -520f)));

@@ -67,12 +67,26 @@ public class LevelTests
         Assert.True(done());
     }
 
-    // Catches one more food of a kind (counted by `count`); gives the score and bar just before.
+    // Catches one more food of a kind (counted by `count`), the only one eaten in its frame (a food
+    // Game eats leaves its list while still active); gives the score and bar just before.
     static void Eat(Func<FlyingFood, bool> wanted, Func<int> count, out int score, out float bar)
     {
-        int n = count(), s = 0;
+        var foods = (System.Collections.Generic.List<Transform>)Content.Get(Game, "_foodList");
+        Transform[] before = null;
+        FlyingFood[] eaten;
+        int s = 0;
         float b = 0f;
-        Catch(wanted, () => { if (count() == n) { s = Game.score; b = Game.CurrentBar; } return count() > n; }, 60f);
+        do
+        {
+            int n = count();
+            eaten = null;
+            Catch(wanted, () =>
+            {
+                if (count() == n) { s = Game.score; b = Game.CurrentBar; before = foods.ToArray(); }
+                else if (eaten == null) eaten = before.Where(t => !foods.Contains(t) && t.gameObject.activeSelf).Select(t => t.GetComponent<FlyingFood>()).ToArray();
+                return count() > n;
+            }, 60f);
+        } while (eaten.Length != 1 || !wanted(eaten[0]));
         score = s;
         bar = b;
     }
@@ -197,17 +211,21 @@ public class LevelTests
         using (var p = Level(6, Six, false))
         {
             Assert.Equal(4, World.Live().Count(g => g.GetComponent<Fly>() != null));
-            GameObject fly = Spawner.Spawn((GameObject)Content.Get(Cheburek.Instance, "_flyPrefab"), Vector3.zero, Quaternion.identity);
-            Assert.True(Spawner.spawner.activeCachedObjects[fly]);
-            Spawner.Destroy(fly);
+            foreach (GameObject prefab in new[] { (GameObject)Content.Get(Cheburek.Instance, "_flyPrefab"), (GameObject)Content.Get(Game, "_flyingFoodPrefab") })
+            {
+                int pooled = World.Live().Count(g => g.name.StartsWith(prefab.name + "(Clone)"));
+                GameObject go = Spawner.Spawn(prefab, Vector3.zero, Quaternion.identity);
+                Assert.True(Spawner.spawner.activeCachedObjects[go]);
+                Spawner.Destroy(go);
+                World.Step();
+                Assert.True(go != null && !go.activeSelf && !Spawner.spawner.activeCachedObjects[go]);
+                Assert.Equal(pooled, World.Live().Count(g => g.name.StartsWith(prefab.name + "(Clone)")));
+            }
+            GameObject hand = Spawner.Spawn((GameObject)Content.Get(Game, "_handPrefab"), Vector3.zero, Quaternion.identity);
+            Assert.False(Spawner.spawner.activeCachedObjects.ContainsKey(hand));
+            Spawner.Destroy(hand);
             World.Step();
-            Assert.True(fly != null && !fly.activeSelf && !Spawner.spawner.activeCachedObjects[fly]);
-            Assert.Equal(4, World.Live().Count(g => g.GetComponent<Fly>() != null));
-            GameObject food = Spawner.Spawn((GameObject)Content.Get(Game, "_flyingFoodPrefab"), Vector3.zero, Quaternion.identity);
-            Assert.False(Spawner.spawner.activeCachedObjects.ContainsKey(food));
-            Spawner.Destroy(food);
-            World.Step();
-            Assert.True(food == null);   // destroyed, not pooled
+            Assert.True(hand == null);   // destroyed, not pooled
         }
     }
 

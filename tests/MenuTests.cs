@@ -150,6 +150,8 @@ public class MenuTests
             Assert.Equal(Stats.instance.itemsList.Find(i => i.name == "krug").title, Text("popupItem(Clone)/title"));
             Assert.Equal("级别: 4", Text("popupItem(Clone)/level"));
             Assert.Null(Host.Find("popupItem(Clone)/count"));
+            p.Do("click popupItem(Clone)/close", "wait 1", "click itemIcon#1", "wait 1");   // shapka, bought once
+            Assert.Equal("级别: 1", Text("popupItem(Clone)/level"));
         }
     }
 

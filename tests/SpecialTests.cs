@@ -147,14 +147,14 @@ public class SpecialTests : IDisposable
             Assert.True(!Has("rainbow(Clone)") && Foods().Any(f => f.name == "food_Bomb"));
             p.Do("wait 3");
             FlyingFood food = null;
-            Assert.True(Until(() => (food = Foods().FirstOrDefault(f => f.flytime < 0.3f)) != null));
+            Assert.True(Until(() => (food = Foods().FirstOrDefault(f => f.transform.position.z < -1200f)) != null));   // early in its flight
             Game.CurrentBar = 3f;   // 15%: too little for magic
             Press(food.gameObject);
             Assert.False(Has("magic_Eyes(Clone)"));
             Game.CurrentBar = 20f;
             Press(food.gameObject);
             Assert.True(Has("Cheburek/body/eyes/magic_Eyes(Clone)"));
-            Assert.True(Until(() => food == null, 0.6f));
+            Assert.True(Until(() => !food.gameObject.activeSelf, 0.6f));
         }
     }
 
@@ -201,11 +201,11 @@ public class SpecialTests : IDisposable
             p.Do("tap", "wait 0.5", "click play", "wait 10");
             Assert.True(Cheburek.Instance.transform.localPosition.y > -130f && !Has("PopupFinishLevel"));
         }
-        using (var p = Enter("\"LevelIsOpen5\": 1, \"shapkaisBought\": 1, \"shapkaisEquipped\": 1, \"shapkalevel\": 3", "zone1", 6))
+        using (var p = Enter("\"LevelIsOpen5\": 1, \"shapkaisBought\": 1, \"shapkaisEquipped\": 1, \"shapkalevel\": 1", "zone1", 6))
         {
+            p.Do("wait 8");   // the pooled foods have all started (a Start restarts the hat's cooldown)
             FlyingFood bad = null;
-            Assert.True(Until(() => (bad = Foods().FirstOrDefault(f => f.foodType == FoodType.BAD && f.flytime > 0.1f && f.flytime < 0.6f)) != null, 30f));
-            World.Step();   // not in a frame where a food starts: that starts the hat's cooldown again
+            Assert.True(Until(() => (bad = Foods().FirstOrDefault(f => f.foodType == FoodType.BAD && f.transform.position.z > -1600f && f.transform.position.z < -700f)) != null, 30f));
             Press(bad.gameObject);
             p.Do("wait 0.3");
             Assert.True(bad != null && bad.foodType == FoodType.GOOD && Stats.instance.levelsConfig[5].itemsGoodRandoms.Any(r => bad.name == "food_" + r.name));

@@ -5,7 +5,7 @@ public class Spawner : MonoBehaviour
 {
     public static Spawner spawner;
 
-    // Only prefabs that start again in OnEnable (Fly, FallingFood, Mover): a pooled object is reused, never re-Started.
+    // Only prefabs that start again in OnEnable (Fly, FallingFood, FlyingFood, Mover): a pooled object is reused, never re-Started.
     [SerializeField]
     private ObjectCache[] caches;
 

@@ -61,9 +61,11 @@ public class PopupItem : PopupCore
         }
     }
 
+    // ItemInventory passes the hat's level less one (4 for the krug, sold out at its first buy):
+    // shown as the shop's indicator counts it, 1 to 4.
     public int Level
     {
-        set { _lblLevel.text = _levelText + value; }
+        set { _lblLevel.text = _levelText + Mathf.Min(value + 1, 4); }
     }
 
     public int Count
