@@ -61,7 +61,7 @@ public static class Host
                 case "up": Key(w[1], false); break;
                 case "drag": Drag(new Vector3(F(w[1]), F(w[2]), 0f), new Vector3(F(w[3]), F(w[4]), 0f), F(w[5])); break;
                 case "tilt": Input.acceleration = new Vector3(F(w[1]), Input.acceleration.y, Input.acceleration.z); break;
-                case "gui": GUI.Press(rest); World.Step(); break;
+                case "gui": GUI.Press(rest); World.Step(); World.Step(); break;   // the press, then a repaint
                 case "look": Look(rest); break;
                 case "prefs": Prefs(rest); break;
                 case "scene":

@@ -8,36 +8,32 @@ public class ContractTests
     static string Fails(Action check) => Assert.Throws<ContractViolationException>(check).Message;
 
     // J21: as `dotnet run --project 001_contractif/example` does, each check passes
-    // when it holds and throws ContractViolationException when it does not.
+    // when it holds and throws ContractViolationException with its message when it does not.
     [Fact]
     public void J21_EachCheckPassesWhenItHoldsAndThrowsWhenNot()
     {
         int[] numbers = { 1, 2, 3 };
-        var checks = new (Action holds, Action fails)[]
+        var checks = new (Action holds, Action fails, string message)[]
         {
-            (() => Contract.Assert(true), () => Contract.Assert(false)),
-            (() => Contract.Assert(() => true), () => Contract.Assert(() => false)),
-            (() => Contract.NotNull("text"), () => Contract.NotNull((string)null)),
-            (() => Contract.IsNull((string)null), () => Contract.IsNull("text")),
-            (() => Contract.Exists(numbers, x => x == 2), () => Contract.Exists(numbers, x => x > 5)),
-            (() => Contract.ForAll(numbers, x => x > 0), () => Contract.ForAll(numbers, x => x > 1)),
-            (() => Contract.Equals(5, 5), () => Contract.Equals(5, 6)),
-            (() => Contract.AssertEquals("a", "a"), () => Contract.AssertEquals(1, 2)),
+            (() => Contract.Assert(true), () => Contract.Assert(false), "Condition is not satisfied."),
+            (() => Contract.Assert(() => true), () => Contract.Assert(() => false), "Condition is not satisfied."),
+            (() => Contract.NotNull("text"), () => Contract.NotNull((string)null), "Variable of type String cannot be null."),
+            (() => Contract.IsNull((string)null), () => Contract.IsNull("text"), "Variable of type String should be null."),
+            (() => Contract.Exists(numbers, x => x == 2), () => Contract.Exists(numbers, x => x > 5),
+                "None of IEnumerable<Int32> elements doesn't satisfy condition."),
+            (() => Contract.ForAll(numbers, x => x > 0), () => Contract.ForAll(numbers, x => x > 1),
+                "One or more of IEnumerable<Int32> elements  doesn't satisfy condition."),
+            (() => Contract.Equals(5, 5), () => Contract.Equals(5, 6), "Arguments of type Int32 must be equal."),
+            (() => Contract.AssertEquals("a", "a"), () => Contract.AssertEquals(1, 2), "Arguments of must be equal."),
         };
-        foreach (var (holds, fails) in checks)
+        foreach (var (holds, fails, message) in checks)
         {
             holds();
-            Assert.Throws<ContractViolationException>(fails);
+            Assert.Equal(message, Fails(fails));
         }
     }
 
-    // Messages: the check's own text, then " Message: " and the caller's text, if any.
-    [Fact]
-    public void Message_WithoutCallerText_IsTheCheckTextOnly()
-    {
-        Assert.Equal("Condition is not satisfied.", Fails(() => Contract.Assert(false)));
-    }
-
+    // Messages: the check's own text, then " Message: " and the caller's text.
     [Fact]
     public void Message_WithCallerText_AppendsItVerbatim()
     {
@@ -55,34 +51,14 @@ public class ContractTests
         Assert.Equal("Condition is not satisfied.", Fails(() => Contract.Assert(() => false)));
     }
 
-    // NotNull / IsNull name the declared type T, not the value's run-time type.
-    [Fact]
-    public void NotNull_NamesTheType()
-    {
-        Assert.Equal("Variable of type String cannot be null.", Fails(() => Contract.NotNull((string)null)));
-    }
-
+    // IsNull names the declared type T, not the value's run-time type.
     [Fact]
     public void IsNull_NamesTheDeclaredType()
     {
         Assert.Equal("Variable of type Object should be null.", Fails(() => Contract.IsNull((object)"text")));
     }
 
-    // Exists / ForAll over an enumeration.
-    [Fact]
-    public void Exists_FailsWhenNoElementSatisfies()
-    {
-        Assert.Equal("None of IEnumerable<Int32> elements doesn't satisfy condition.",
-            Fails(() => Contract.Exists(new[] { 1, 2, 3 }, x => x > 5)));
-    }
-
-    [Fact]
-    public void ForAll_FailsWhenOneElementDoesNotSatisfy()
-    {
-        Assert.Equal("One or more of IEnumerable<Int32> elements  doesn't satisfy condition.",
-            Fails(() => Contract.ForAll(new[] { 1, 2, 3 }, x => x != 2)));
-    }
-
+    // Exists / ForAll over an empty enumeration.
     [Fact]
     public void EmptyEnumeration_ForAllHoldsExistsFails()
     {
@@ -90,13 +66,7 @@ public class ContractTests
         Fails(() => Contract.Exists(Array.Empty<int>(), x => true));
     }
 
-    // Equals names the type; AssertEquals compares with object.Equals and names none.
-    [Fact]
-    public void Equals_NamesTheType()
-    {
-        Assert.Equal("Arguments of type Int32 must be equal.", Fails(() => Contract.Equals(5, 6)));
-    }
-
+    // AssertEquals compares with object.Equals.
     [Fact]
     public void AssertEquals_UsesObjectEquals()
     {

@@ -19,13 +19,13 @@ public class Ex2dTests
         using (var p = new Play(RuntimePlatform.Android))
         {
             string loaded = p.Do("scene ex2d", "wait 0.1");
-            Assert.Matches(@"\[sound\] \S+", loaded);   // FoodMessage's good-food sound
-            string o = p.Do("drag 120 180 200 500 0.5", "look food", "down right", "wait 1", "up right", "look hat",
-                "tap", "wait 2.5", "gui Roll", "wait 3", "look", "click appstore", "click buy", "look itemHat", "click close");
+            Assert.Matches(@"\[sound\] good_food\d", loaded);   // FoodMessage's good-food sound
+            string o = p.Do("drag 120 180 200 500 0.5", "look food", "down right", "wait 2", "look hat", "up right",
+                "tap", "wait 2.5", "gui Roll", "wait 3", "look", "gui player_name", "look", "tap", "look", "click appstore", "click buy", "look itemHat", "click close");
             Assert.Contains("food [apple] at (-120, 20)", o);             // touch-dragged to the finger
-            Assert.True(Number(o, "hat \\[shapka\\] at \\((-?\\d+), -100\\)") > 0); // the right arrow moved the hat
+            Assert.InRange(Number(o, "hat \\[shapka\\] at \\((-?\\d+), -100\\)"), 360, 420); // right: MaxSpeed 200 from 2/3 s, then a stop
             Assert.InRange(Number(o, "score \"(\\d+)\""), 1000, 100000);
-            Assert.Contains("[text field player_name] name", o);
+            Assert.Matches(@"\[text field player_name\] name[\s\S]*\[text field player_name \(focused\)\] \n[\s\S]*\[text field player_name\] name", o);
             Assert.Contains("OpenURL: https://itunes.apple.com/", o);
             Assert.Contains("buy [Yellow-BTN]", o);
             Assert.Contains("price \"     Sold\"", o);
@@ -55,11 +55,11 @@ public class Ex2dTests
     {
         using (var p = new Play())
         {
-            p.Do("scene ex2d", "drag 320 100 320 900 4");
+            p.Do("scene ex2d", "drag 320 100 320 400 0.2", "wait 1.5");   // a fling upwards, then one downwards
             Transform target = Host.Find("target").transform;
-            Assert.InRange(target.position.y, 700f, 716f);
-            p.Do("drag 320 900 320 100 4", "wait 1");
-            Assert.InRange(target.position.y, 40f, 60f);
+            Assert.InRange(target.position.y, 600f, 716f);
+            p.Do("drag 320 900 320 300 0.2", "wait 1.5");
+            Assert.InRange(target.position.y, 40f, 140f);
         }
     }
 

@@ -65,11 +65,6 @@ namespace LitJson
             return data._element.GetString();
         }
 
-        public override string ToString()
-        {
-            return _element.ValueKind == JsonValueKind.String ? _element.GetString() : _element.GetRawText();
-        }
-
         private static JsonValueKind Kind(JsonData data)
         {
             return data == null ? JsonValueKind.Null : data._element.ValueKind;

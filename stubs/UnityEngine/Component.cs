@@ -31,9 +31,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() where T : class { return _gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
-        public bool CompareTag(string tag) { return _gameObject.tag == tag; }
 
         // Engine components that run each frame (animations, particles) override these.
         internal virtual void EngineUpdate() { }
@@ -92,7 +89,5 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool _done;
-        public bool isDone { get { return _done; } }
-        public float progress { get { return _done ? 1f : 0f; } }
     }
 }

@@ -43,7 +43,7 @@ namespace UnityEngine
             return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         }
 
-        public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), Vector3.forward); }
+        public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p)); }
     }
 
     public class Renderer : Component
@@ -81,9 +81,8 @@ namespace UnityEngine
     public struct Ray
     {
         public Vector3 origin;
-        public Vector3 direction;
 
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+        public Ray(Vector3 origin) { this.origin = origin; }
     }
 
     public struct RaycastHit

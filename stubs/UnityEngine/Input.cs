@@ -21,11 +21,9 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public float deltaTime;
-        public int tapCount;
         public TouchPhase phase;
     }
 
@@ -86,8 +84,6 @@ namespace UnityEngine
         {
             _pendingPointer.Enqueue(new Pointer { held = held, position = position, forcing = forcing, target = target });
         }
-
-        public static bool PointerBusy { get { return _pendingPointer.Count > 0; } }
 
         internal static void BeginFrame()
         {
@@ -169,7 +165,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
         public static bool GetKey(string name) { return GetKey(ParseKey(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(ParseKey(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(ParseKey(name)); }
         public static bool anyKey { get { return _held.Count > 0 || _mouseHeld; } }
 
         public static float GetAxis(string axis)
@@ -194,7 +189,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index)
         {
             if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
-            Touch t = new Touch { fingerId = 0, position = _mousePosition, deltaPosition = _mousePosition - _lastPosition, deltaTime = Time.deltaTime, tapCount = 1 };
+            Touch t = new Touch { position = _mousePosition, deltaPosition = _mousePosition - _lastPosition, deltaTime = Time.deltaTime };
             t.phase = _mouseDown ? TouchPhase.Began : _mouseUp ? TouchPhase.Ended : _mousePosition != _lastPosition ? TouchPhase.Moved : TouchPhase.Stationary;
             return t;
         }

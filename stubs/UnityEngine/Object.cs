@@ -34,10 +34,8 @@ namespace UnityEngine
         public override int GetHashCode() { return _id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-        public static void Destroy(Object obj, float t) { World.Destroy(obj, t); }
-        public static void Destroy(Object obj) { World.Destroy(obj, 0f); }
-        public static void DestroyObject(Object obj) { World.Destroy(obj, 0f); }
-        public static void DestroyObject(Object obj, float t) { World.Destroy(obj, t); }
+        public static void Destroy(Object obj) { World.Destroy(obj); }
+        public static void DestroyObject(Object obj) { World.Destroy(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {

@@ -88,8 +88,6 @@ namespace UnityEngine
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { object v; return _values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { object v; return _values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static bool HasKey(string key) { return _values.ContainsKey(key); }
         public static void SetInt(string key, int value) { _values[key] = value; Save(); }
         public static void SetString(string key, string value) { _values[key] = value; Save(); }
@@ -154,18 +152,23 @@ namespace UnityEngine
 
     public static class GUI
     {
-        static string _pending, _pressed, _nextName;
+        static string _pending, _pressed, _nextName, _focused;
         static readonly List<string> _drawing = new List<string>();
 
         // What the last OnGUI pass drew, a line a control (the host's `look`).
         public static List<string> Drawn { get; private set; } = new List<string>();
 
-        // Host-facing: the button with this label is pressed in the next frame.
-        public static void Press(string label) { _pending = label; }
+        // Host-facing: the button with this label is pressed in the next frame, or the text field of
+        // that control name takes the keyboard focus (until the next mouse press or Press).
+        public static void Press(string label)
+        {
+            _pending = label;
+            _focused = null;
+        }
 
         internal static void Reset()
         {
-            _pending = _pressed = _nextName = null;
+            _pending = _pressed = _nextName = _focused = null;
             Drawn = new List<string>();
         }
 
@@ -173,6 +176,7 @@ namespace UnityEngine
         {
             _pressed = _pending;
             _pending = null;
+            if (Input.GetMouseButtonDown(0)) _focused = null;
             _drawing.Clear();
         }
 
@@ -190,14 +194,15 @@ namespace UnityEngine
 
         public static string TextField(Rect position, string text)
         {
-            _drawing.Add("[text field" + (_nextName != null ? " " + _nextName : "") + "] " + text);
+            if (_nextName != null && _nextName == _pressed) _focused = _nextName;
+            bool focused = _nextName != null && _nextName == _focused;
+            _drawing.Add("[text field" + (_nextName != null ? " " + _nextName : "") + (focused ? " (focused)" : "") + "] " + text);
             _nextName = null;
             return text;
         }
 
         public static void SetNextControlName(string name) { _nextName = name; }
 
-        // Nothing takes the keyboard's focus here.
-        public static string GetNameOfFocusedControl() { return ""; }
+        public static string GetNameOfFocusedControl() { return _focused ?? ""; }
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
     {
         static readonly List<GameObject> _objects = new List<GameObject>();
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> _destroyQueue = new List<Object>();
         static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
         static readonly List<string> _sceneOrder = new List<string>();
         static readonly Dictionary<string, Object> _resources = new Dictionary<string, Object>();
@@ -364,7 +364,7 @@ namespace UnityEngine
             _coroutines.RemoveAll(c => c._done);
         }
 
-        internal static void Destroy(Object obj, float t)
+        internal static void Destroy(Object obj)
         {
             if (Object.IsNull(obj)) return;
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -373,20 +373,16 @@ namespace UnityEngine
                 Debug.LogError("Destroying assets is not permitted to avoid data loss.");
                 return;
             }
-            _destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+            _destroyQueue.Add(obj);
         }
 
         static void EndOfFrame()
         {
-            while (true)
+            while (_destroyQueue.Count > 0)
             {
-                KeyValuePair<Object, float>[] due = _destroyQueue.Where(p => p.Value <= Time.time).ToArray();
-                if (due.Length == 0) break;
-                foreach (KeyValuePair<Object, float> p in due)
-                {
-                    _destroyQueue.Remove(p);
-                    DestroyNow(p.Key);
-                }
+                Object[] due = _destroyQueue.ToArray();
+                _destroyQueue.Clear();
+                foreach (Object o in due) DestroyNow(o);
             }
             if (_pendingLevel != null)
             {

@@ -12,22 +12,16 @@ public class exSpriteAnimation : MonoBehaviour
     private bool _playing;
     private float _time;
     private int _nextEvent;
-    private int _frame;
     // Counts plays, stops and set frames: an event's handler that changes the clip ends the pass.
     private int _changes;
     private bool _defaultKept;
     private exAtlas _defaultAtlas;
     private int _defaultIndex = -1;
 
-    // Host-facing: the clip last played or set, and the frame SetFrame set.
+    // Host-facing: the clip last played or set.
     public string currentClipName
     {
         get { return _current == null ? null : _current.name; }
-    }
-
-    public int currentFrame
-    {
-        get { return _frame; }
     }
 
     private void Awake()
@@ -103,7 +97,6 @@ public class exSpriteAnimation : MonoBehaviour
         KeepDefaultSprite();
         _changes++;
         _current = clip;
-        _frame = frame;
         _playing = false;
     }
 
@@ -123,7 +116,6 @@ public class exSpriteAnimation : MonoBehaviour
         KeepDefaultSprite();
         _changes++;
         _current = clip;
-        _frame = 0;
         _time = 0f;
         _nextEvent = 0;
         _playing = true;
