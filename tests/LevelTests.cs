@@ -14,14 +14,20 @@ public class LevelTests
     // its object: the newest "icon" is level 16) and, unless told not to, taps and clicks play.
     static Play Level(int n, string json = Six, bool play = true)
     {
-        string path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
-        File.WriteAllText(path, json);
-        Play p = new Play(RuntimePlatform.LinuxPlayer, path);
+        Play p = Start(json);
         p.Do("wait 0.5", "click Play", "click zone1");
         Press(World.Live().Where(g => g.activeInHierarchy && g.GetComponent<LevelIcon>() != null).ElementAt(n - 1));
         p.Do("wait 0.5");
         if (play) p.Do("tap", "wait 0.5", "click play", "wait 4");
         return p;
+    }
+
+    // Starts the host on a prefs file holding these values.
+    static Play Start(string json)
+    {
+        string path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+        File.WriteAllText(path, json);
+        return new Play(RuntimePlatform.LinuxPlayer, path);
     }
 
     static void Press(GameObject go)
@@ -331,9 +337,7 @@ public class LevelTests
         }
 
         // A restart with saved counters, before any level: the list shows them and pays once.
-        string path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
-        File.WriteAllText(path, "{\"草莓\": 1, \"100草莓\": 100, \"money\": 5, \"shapkaisBought\": 1, \"shapkaisEquipped\": 1}");
-        using (var p = new Play(RuntimePlatform.LinuxPlayer, path))
+        using (var p = Start("{\"草莓\": 1, \"100草莓\": 100, \"money\": 5, \"shapkaisBought\": 1, \"shapkaisEquipped\": 1}"))
         {
             Assert.Contains("shapka(Clone)", p.Do("wait 0.5", "look Cheburek2"));
             p.Do("click Shop", "wait 1", "click achievements", "wait 0.5");
