@@ -155,6 +155,10 @@ public class SpecialTests : IDisposable
             Press(food.gameObject);
             Assert.True(Has("Cheburek/body/eyes/magic_Eyes(Clone)"));
             Assert.True(Until(() => !food.gameObject.activeSelf, 0.6f));
+            Assert.True(Until(() => food.gameObject.activeSelf && food.transform.position.z < -1200f, 30f));   // the pool flies it again
+            Game.CurrentBar = 20f;
+            Press(food.gameObject);
+            Assert.True(food.transform.Find("magic").GetComponent<Renderer>().enabled);
         }
     }
 
@@ -179,7 +183,24 @@ public class SpecialTests : IDisposable
                     Assert.True(Cheburek.Instance.lives == 0 && Game.CurrentBar == 20f && !Has("PopupFinishLevel"));
                 }
                 if (n == "slow") Assert.Equal(0.5f, Time.timeScale);
-                if (n == "light") Assert.True(Has("Cheburek/body/shine(Clone)"));
+                if (n == "light")
+                {
+                    Assert.True(Has("Cheburek/body/shine(Clone)"));
+                    FlyingFood._randomOffset = 0f;   // bad food again, for the thunder to strike
+                    var launched = new Dictionary<FlyingFood, float>();
+                    var flown = new List<float>();   // how long each struck food had flown in its flight
+                    List<FlyingFood> last = Foods();
+                    for (int i = 0; i < 300; i++, World.Step())
+                    {
+                        List<FlyingFood> now = Foods();
+                        foreach (FlyingFood f in now.Except(last)) launched[f] = Time.time;
+                        foreach (FlyingFood f in now.Where(f => launched.ContainsKey(f) && f.transform.Find("magic").gameObject.activeSelf)) { flown.Add(Time.time - launched[f]); launched.Remove(f); }
+                        last = now;
+                    }
+                    Assert.NotEmpty(flown);
+                    Assert.All(flown, t => Assert.True(t > 1f));
+                    FlyingFood._randomOffset = -97f;
+                }
                 if (n == "umbrella") Assert.True(Has("Cheburek/body/bubble(Clone)"));
             }
         }

@@ -84,6 +84,8 @@ public class FlyingFood : MonoBehaviour
         StopCoroutine("cor_Destroy");
 
         _magic.gameObject.SetActive(false);
+        _magic.GetComponent<Renderer>().enabled = true;
+        flytime = 0f;
         LoadSettings();
         _camera = GameObject.FindGameObjectWithTag("FoodCamera").GetComponent<Camera>();
         currentTransform.position = new Vector2(Random.Range(-240, 240), 0f);
