@@ -28,8 +28,8 @@ public static class Host
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             if (args[i] == "--prefs") prefs = args[i + 1];
-            else if (args[i] == "--seed") seed = int.Parse(args[i + 1]);
-            else if (args[i] == "--platform") platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1], true);
+            else if (args[i] == "--seed" && int.TryParse(args[i + 1], out int n)) seed = n;
+            else if (args[i] == "--platform" && Enum.TryParse(args[i + 1], true, out RuntimePlatform p)) platform = p;
             else
             {
                 Console.Error.WriteLine("usage: host [--prefs FILE] [--seed N] [--platform Android]");

@@ -31,6 +31,21 @@ public class Ex2dTests
             Assert.Contains("price \"     Sold\"", o);
             Assert.Equal("", p.Do("look splash"));
             Assert.Contains("child", p.Do("look activeChild"));
+            p.Do("wait 2");   // the roll's 5 s are over: it ends on the rolled number
+            Assert.Equal(((float)Content.Get(Host.Find("scoreCounter").GetComponent<ScoreCounter>(), "_end")).ToString("0"), Host.Find("score").GetComponent<exSpriteFont>().text);
+        }
+    }
+
+    [Fact]
+    public void ATouchDraggedFoodFliesOnFromWhereItIsLeftAndALaterTouchTakesItAgain()
+    {
+        using (var p = new Play(RuntimePlatform.Android))
+        {
+            p.Do("scene ex2d", "drag 120 180 120 80 0.3", "wait 0.2");   // let go going down: it flies on down
+            Transform food = Host.Find("food").transform;
+            Assert.Equal(-200f, food.position.x, 0);
+            p.Do("drag 20 60 420 60 0.5");   // a touch from nothing that meets it on its way takes it along
+            Assert.InRange(food.position.x, 50f, 110f);
         }
     }
 
@@ -60,6 +75,9 @@ public class Ex2dTests
             Assert.InRange(target.position.y, 600f, 716f);
             p.Do("drag 320 900 320 300 0.2", "wait 1.5");
             Assert.InRange(target.position.y, 40f, 140f);
+            float y = target.position.y;
+            p.Do("drag 320 400 320 430 0.5", "wait 1.5");   // a slow one (60 a second) slows by 150 a second: it soon stops
+            Assert.InRange(target.position.y - y, 30f, 45f);
         }
     }
 

@@ -106,6 +106,10 @@ public abstract class ButtonCore : MonoBehaviour
         if (enabled)
         {
             OnUpAction();
+            if (controlButton && onUp != null)
+            {
+                onUp();
+            }
         }
     }
 

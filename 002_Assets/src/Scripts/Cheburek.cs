@@ -329,7 +329,7 @@ public class Cheburek : MonoBehaviour
             _rotator.Rotate(0, 0, 50 * Time.deltaTime);
             Vector3 euler = _rotator.eulerAngles;
 
-            if (euler.z > 5)
+            if (euler.z > 5 && euler.z < 180)
                 euler.z = 5;
 
             _rotator.eulerAngles = euler;
@@ -341,7 +341,8 @@ public class Cheburek : MonoBehaviour
             posJunk.x -= move / 4 * Time.deltaTime;
             _rotator.Rotate(0, 0, -50 * Time.deltaTime);
             Vector3 euler = _rotator.eulerAngles;
-            euler.z = Mathf.Clamp(euler.z, 355, 360);
+            if (euler.z < 355 && euler.z > 180)
+                euler.z = 355;
             _rotator.eulerAngles = euler;
             
 

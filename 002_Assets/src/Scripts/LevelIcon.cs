@@ -29,7 +29,7 @@ public class LevelIcon : MonoBehaviour
     {
         get
         {
-            return _isActive = true;
+            return _isActive;
         }
         set
         {

@@ -180,7 +180,6 @@ public class PopupShop : PopupCore
             }
            StartCoroutine( Move(par, true,index));
         }
-        canOpenAchieve = true;
         
 
     }
@@ -228,6 +227,7 @@ public class PopupShop : PopupCore
         Scroll.to += up ? -89 : 89;
         Scroll.achDelta += up ? -89 : 89;
         Destroy(trans.gameObject);
+        canOpenAchieve = true;
     }
 
     void ItemGotAchivment(Achivment obj)
@@ -245,6 +245,7 @@ public class PopupShop : PopupCore
 
     private void OnEnable()
     {
+        canOpenAchieve = true;
         allPanels.gameObject.SetActive(true);
         currentPanel = panelInventory;
         HideAllPanelsAndShowCurrent();

@@ -237,6 +237,7 @@ public class PopupTarget : PopupCore
             sprite.outlineColor = c2;
         }
 
+        transform.localScale = Vector3.one;
         _play.enabled = true;
 
 

@@ -36,7 +36,7 @@ public class ScaleButton : ButtonCore
 
     protected override void OnUpAction()
     {
-        if (_noSound && !ControlButton)
+        if (!_noSound && !ControlButton)
         {
             AudioPlayer.instance.PlaySound(Sound.TAP);
         }

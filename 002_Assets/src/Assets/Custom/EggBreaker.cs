@@ -31,6 +31,7 @@ public class EggBreaker : MonoBehaviour
         _eggFrames.gameObject.SetActive(true);
         AudioPlayer.instance.PlaySound("egg_break");
 		nTaps = 1;
+		yield return null;
 		while (nTaps < 5)
 		{
 			if (Input.GetMouseButtonDown (0))

@@ -143,7 +143,7 @@ public class Food : MonoBehaviour
         {
             Vector2 targetPos = transform.position;
             Vector2 offset = (targetPos - _lastPos).normalized * 1000f;
-            StartCoroutine("MoveTo", offset);
+            StartCoroutine("MoveTo", targetPos + offset);
         }
     }
 

@@ -611,6 +611,8 @@ public class Game : MonoBehaviour
                     timeLine += 1;
                     FlyingFood.canCandyFall += 15;
                 }
+                else
+                    return;
                 break;
         }
         candyAwarded += candyTmp;
@@ -1304,7 +1306,7 @@ public class Game : MonoBehaviour
                         }
                         else
                         {
-                            thunder.transform.position = Vector2.Lerp(pos, item.transform.position, t2);
+                            thunder.transform.position = Vector2.Lerp(cheburekPos, item.transform.position, t2);
 
                             currentTime += Time.deltaTime;
                             t2 = currentTime / duration;

@@ -139,10 +139,9 @@ public class GameController : MonoBehaviour
 				Color c = s.color;
 				c.a = Mathf.Lerp(from, to, t);
 				s.color = c;
-				
-				currentTime += Time.deltaTime;
-				t = currentTime / duration;
 			}
+			currentTime += Time.deltaTime;
+			t = currentTime / duration;
 			yield return null;
 		}
 		
@@ -189,7 +188,7 @@ public class GameController : MonoBehaviour
 			_clockArrow.localRotation = Quaternion.Slerp(from, to, t);
 			
 			_currentTime += Time.deltaTime;
-		    t = _currentTime / duration;
+		    t = 2f * _currentTime / duration;
             yield return null;
 		}
 		
@@ -205,7 +204,7 @@ public class GameController : MonoBehaviour
 			_clockArrow.localRotation = Quaternion.Slerp(from, to, t);
 
 			_currentTime += Time.deltaTime;
-			t = _currentTime / duration;
+			t = 2f * _currentTime / duration - 1f;
 			
 			if(duration - _currentTime <= 3 && !bud)
 			{

@@ -42,7 +42,7 @@ public class ScoreCounter : MonoBehaviour
 
     private float CubicEaseIn( float t, float start, float end )
     {
-        return end*t*t*t + start - 1;
+        return (end - start)*t*t*t + start;
     }
 
 

@@ -537,7 +537,7 @@ public class Stats : MonoBehaviour
         if ( stars > starsForLevel[numberLevel])
         {
             starsForLevel[numberLevel] = stars;
-            PlayerPrefs.SetInt("Stars" + instance.currentLevel , stars);
+            PlayerPrefs.SetInt("Stars" + numberLevel , stars);
             PlayerPrefs.Save();
         }
     }

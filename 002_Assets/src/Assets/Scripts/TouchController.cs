@@ -37,6 +37,7 @@ public class TouchController : MonoBehaviour
 			case TouchPhase.Canceled:
 				if(_target != null){
 					_target.PauseMove(false);
+					_target = null;
 				}
 				break;
 			

@@ -149,6 +149,7 @@ public class ZoneScroller : MonoBehaviour
 	{
 		if (Input.GetMouseButtonDown(0) && ZoneScroller.canScroll)
 		{
+			base.StopCoroutine("cor_Scroll");
 			base.StartCoroutine("cor_Scroll");
 		}
 	}
@@ -236,8 +237,8 @@ public class ZoneScroller : MonoBehaviour
 					this._levelIcons[i].isActive = this.GetLevelIsActive(Stats.instance.currentZoneNumber, i);
 				}
 				this._panelZones.gameObject.active = false;
+				this.ConfigSurvButton();
 			}
-			this.ConfigSurvButton();
 		}
 	}
 

@@ -27,6 +27,7 @@ public class Blink : MonoBehaviour
     void OnEnable()
     {
         StopCoroutine("Start2");
+        _isBlinking = false;
 
         StartCoroutine("Start2");
     }

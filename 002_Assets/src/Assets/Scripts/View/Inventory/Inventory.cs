@@ -27,9 +27,9 @@ public partial class Inventory : MonoBehaviour
 
     private void Awake()
     {
-        Object.DontDestroyOnLoad(base.gameObject);
         if (instance == null)
         {
+            Object.DontDestroyOnLoad(base.gameObject);
             instance = this;
         }
     }

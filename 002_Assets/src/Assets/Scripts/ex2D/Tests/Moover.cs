@@ -58,7 +58,7 @@ public class Moover : MonoBehaviour
 
     float CalcSpeed(float time, float distance)
     {
-        return distance / time;
+        return time > 0 ? distance / time : 0;
     }
 
     IEnumerator ScrollEnd(float speed)
@@ -69,7 +69,7 @@ public class Moover : MonoBehaviour
         while (t > 0)
         {
             Vector3 targetPos = target.transform.position;
-            Deceleration = Deceleration * t;
+            speed = Mathf.MoveTowards(speed, 0, Deceleration * Time.deltaTime);
 
             if ((targetPos.y + speed * Time.deltaTime) > 716 || (targetPos.y + speed * Time.deltaTime) < 40)
                 yield break;

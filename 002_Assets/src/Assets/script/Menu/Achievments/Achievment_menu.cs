@@ -335,11 +335,11 @@ public class Achievment_menu : MonoBehaviour
 		{
 						achActive = true;
 				fortext.SetActiveRecursively(isOpen);
-				if (Stats.instance.achivments.Find(c => c.name == achName)==null)
+				if (Stats.instance.achivments.Find(c => c.name == _id)==null)
 				{return;}
-				if (Stats.instance.achivments.Find(c => c.name == achName).IsGet == true)
+				if (Stats.instance.achivments.Find(c => c.name == _id).IsGet == true)
 			{
-			IsSold = Stats.instance.achivments.Find(c => c.name == achName).IsSold;
+			IsSold = Stats.instance.achivments.Find(c => c.name == _id).IsSold;
 			}
 			Debug.Log("achiv name :" + achName);
 		}

@@ -61,7 +61,7 @@ public class Achivment
 						PlayerPrefs.SetInt(name, value);
 						PlayerPrefs.Save();
 						Debug.Log("Unlock" + id + "value :" + value);
-						if (value >= currentCountToGet && !isGet && !withDifferentItems)
+						if (value >= currentCountToGet && !isGet)
 						{
 								isGet = true;
 								if (Application.loadedLevelName == "test")
