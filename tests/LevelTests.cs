@@ -142,6 +142,12 @@ public class LevelTests
             Catch(f => f.foodType == FoodType.GOOD, () => g.combo > 1);
             Assert.Equal("X" + g.combo, Text("comboCount"));
             Assert.NotEqual(Quaternion.identity, Host.Find("clockArrow").transform.localRotation);
+            float round = (float)Content.Get(g, "ROUND_TIME");
+            GameController._currentTime = round / 2f - 0.1f;   // the arrow is at the bottom half way through the round,
+            p.Do("wait 0.3");
+            GameController._currentTime = round * 0.75f;        // and half way back to the top at 3/4
+            p.Do("wait 0.1");
+            Assert.InRange(Host.Find("clockArrow").transform.eulerAngles.z, 80f, 100f);
         }
     }
 
@@ -282,6 +288,12 @@ public class LevelTests
             float x = Cheburek.Instance.transform.position.x;
             Press(Host.Find("ArrowControl/right"));
             Assert.True(Cheburek.Instance.transform.position.x > x);
+            Input.QueuePointer(true, Vector3.zero, true, Host.Find("ArrowControl/left"));
+            Input.QueuePointer(false, Vector3.zero, true, null);   // let go off the arrow: Cheburek stops
+            p.Do("wait 0.2");
+            x = Cheburek.Instance.transform.position.x;
+            p.Do("wait 0.5");
+            Assert.True(!ArrowControl.buttonPushed && Cheburek.Instance.transform.position.x == x);
 
             p.Do("click pause", "wait 1", "click restart", "wait 1.5");
             Assert.True(Time.timeScale == 1f && Host.Find("PopupTarget/play") != null);

@@ -37,6 +37,7 @@ public class MenuTests
             Assert.True(Host.Find("PopupShop").transform.position.y > Screen.height / 2f);   // parked off screen
             Assert.Null(Host.Find("zone1"));
         }
+        foreach (string[] bad in new[] { new[] { "--seed", "x" }, new[] { "--platform", "Nope" } }) Assert.Equal(2, Host.Main(bad));   // usage
     }
 
     [Fact]
@@ -168,6 +169,10 @@ public class MenuTests
                 blinked = eyes.color.a < 0.5f;
             }
             Assert.True(blinked);
+            eyes.transform.parent.gameObject.SetActive(false);   // put away mid-blink: it blinks again when back
+            World.Step();
+            eyes.transform.parent.gameObject.SetActive(true);
+            Assert.Contains(Enumerable.Range(0, 120).Select(i => { World.Step(); return eyes.color.a; }).ToList(), a => a == 1f);
 
             string o = p.Do("wait 4", "look FallingFoodSpawner", "look version", "look fps");
             Assert.Contains("fallingFood(Clone)", o);

@@ -269,6 +269,11 @@ public class SpecialTests : IDisposable
                 if (l[1] > 0) Assert.Equal("+" + l[1], Text("getcandy(Clone)/candy"));
                 p.Do("wait 2");
             }
+            GameController._currentTime = 30 * 60f;   // past the last time line (21 minutes) the award stops growing
+            p.Do("wait 2");
+            int awarded = Game.candyAwarded;
+            p.Do("wait 1");
+            Assert.Equal(awarded, Game.candyAwarded);
         }
     }
 
