@@ -48,8 +48,8 @@ public static partial class Content
         GameController gc = Add<GameController>(Obj("GameController"));
         ArrowControl arrows = Add<ArrowControl>(Obj("ArrowControl", null, 0f, -400f));
         Set(arrows, "_cheburek", cheburek);
-        Set(arrows, "_leftArrow", ScaleButtonObj("left", arrows.transform, -250f));
-        Set(arrows, "_rightArrow", ScaleButtonObj("right", arrows.transform, 250f));
+        Set(arrows, "_leftArrow", Set(ScaleButtonObj("left", arrows.transform, -250f), "ControlButton", true));   // the arrows make no tap sound
+        Set(arrows, "_rightArrow", Set(ScaleButtonObj("right", arrows.transform, 250f), "ControlButton", true));
 
         PopupTarget target = BuildPopupTarget(game);
         PopupPause pause = BuildPopupPause(game);

@@ -82,7 +82,7 @@ public class SpecialTests : IDisposable
             Assert.True(Application.loadedLevelName == "test" && Has("egg(Clone)"));
             p.Do("tap", "tap", "tap");
             Assert.False(Has("egg(Clone)/cheburek"));
-            string o = p.Do("tap", "tap", "wait 0.6", "look egg(Clone)");   // the first tap counts twice
+            string o = p.Do("tap", "tap", "wait 0.6", "look egg(Clone)");   // five taps break it
             foreach (string s in new[] { "shell [egg] (hidden)", "part1", "cheburek [body]", "playing char_talk" }) Assert.Contains(s, o);
             Back(p, "tip_t8");
             Assert.True(!Has("egg(Clone)") && Has("Player/Cheburek"));
