@@ -202,16 +202,16 @@ public class Achievment_menu : MonoBehaviour
 				IsGot = isGot;
 				if (IsGot)
 				{
-						if (PlayerPrefs.GetInt(achName + "isSold", 0) == 0)
+						if (PlayerPrefs.GetInt(_id + "isSold", 0) == 0)
 				{
 				IsSold = false;;
 				} else{
-						if (PlayerPrefs.GetInt(achName + "isSold", 0) == 1)
+						if (PlayerPrefs.GetInt(_id + "isSold", 0) == 1)
 						{
 								IsSold = true;	
 						}else
 						{
-								if (PlayerPrefs.GetInt(achName + "isSold", 0) == 2)
+								if (PlayerPrefs.GetInt(_id + "isSold", 0) == 2)
 								{
 										IsSold = null;
 								}
