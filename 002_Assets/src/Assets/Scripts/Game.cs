@@ -126,7 +126,7 @@ public class Game : MonoBehaviour
     public bool isLevelFinished { get; private set; }
 
     public static float CurrentBar { get { return _currentBar; } set { if (value > MAX_SCORE) _currentBar = MAX_SCORE; else if (value < 0.0f) _currentBar = 0.0f; else _currentBar = value; } }
-#region halndlers
+#region handlers
     public event Action<int, float> onScoreChanging
     {
         add { _onScoreChanging += value; }
@@ -287,10 +287,8 @@ public class Game : MonoBehaviour
 
         if (!Cheburek.Instance.isBlock && Cheburek.Instance.isActive && Cheburek.Instance.enabled)
         {
-            foreach (var item in _foodList)
+            foreach (var food in _foodList)
             {
-                Transform food = item;
-
                 if (inHat)
                 {
                     FlyingFood flyingFood = food.GetComponent<FlyingFood>();
@@ -570,7 +568,7 @@ public class Game : MonoBehaviour
     private void CheckSurv(ref int counter, ref int candyTmp,ref int timeLine)
     {
         int koeff = Stats.instance.currentZoneNumber == 0 ? 1 : 3;
-        #region autismPOlzina
+        #region candy time lines
 
         switch (counter)
         {
@@ -793,9 +791,9 @@ public class Game : MonoBehaviour
         FinishLevel();
     }
 
-    private IEnumerator cor_GetAchivment(Achivment arg1)
+    private IEnumerator cor_GetAchivment(Achivment achivment)
     {
-        if (arg1 == null)
+        if (achivment == null)
             throw new ArgumentNullException();
 
         if (_achievment)
@@ -804,7 +802,7 @@ public class Game : MonoBehaviour
         _achievment = ((GameObject)Instantiate(Resources.Load("Achivment")));
         exSpriteFont font = _achievment.GetComponentInChildren<exSpriteFont>();
         font.text = Stats.instance.achivmentsRus[
-            Stats.instance.achivments.Find(c => c.name == arg1.name).index];
+            Stats.instance.achivments.Find(c => c.name == achivment.name).index];
 
         yield return new WaitForSeconds(2.0f);
         DestroyObject(_achievment.gameObject);
@@ -931,9 +929,9 @@ public class Game : MonoBehaviour
         _cheburekEyes.localPosition = _cheburekEyesStartPos;
     }
 
-    private void ItemGotAchivment(Achivment arg1)
+    private void ItemGotAchivment(Achivment achivment)
     {
-        StartCoroutine(cor_GetAchivment(arg1));
+        StartCoroutine(cor_GetAchivment(achivment));
     }
 
     private void OnFoodDestroyed(FlyingFood food)
@@ -1027,7 +1025,7 @@ public class Game : MonoBehaviour
     private void CurrentTipOnHided(PopupCore obj)
     {
         _spawnDelay = Stats.instance.levelsConfig[Stats.instance.currentLevel].itemsFrequency;
-        GameObject foodGO = (GameObject)Instantiate(_flyingFoodPrefab);
+        GameObject foodGO = Instantiate(_flyingFoodPrefab);
         FlyingFood food = foodGO.GetComponent<FlyingFood>();
         food.onDestroyed += OnFoodDestroyed;
 
@@ -1046,9 +1044,7 @@ public class Game : MonoBehaviour
 
     private void SetHandTexture(string texture)
     {
-        int index = -1;
-
-        index = _handAtlas.GetIndexByName(texture);
+        int index = _handAtlas.GetIndexByName(texture);
         if (index != -1)
         {
             _hand.GetComponent<exSprite>().SetSprite(_handAtlas, index);
@@ -1100,7 +1096,7 @@ public class Game : MonoBehaviour
         yield return new WaitForSeconds(1f);
         while (true)
         {
-            SetScore(score, -((float) MAX_SCORE*0.075f));
+            SetScore(score, -(MAX_SCORE*0.075f));
             yield return new WaitForSeconds(1f);
         }
     }
