@@ -175,11 +175,11 @@ public class Cheburek : MonoBehaviour
             HatsHolder h = Stats.instance.hats.Find(c => c.Equipped == true);
 
             _hat = (GameObject)Instantiate(Resources.Load(h.name));
-            Hat sprite = _hat.GetComponent<Hat>();
-            sprite.transform.parent = Instance.GetBodyTransform();
-            sprite.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
-            sprite.transform.localPosition = sprite.posMax;
-            sprite.transform.localScale = sprite.scaleMax;
+            Hat hat = _hat.GetComponent<Hat>();
+            hat.transform.parent = Instance.GetBodyTransform();
+            hat.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
+            hat.transform.localPosition = hat.posMax;
+            hat.transform.localScale = hat.scaleMax;
         }
     }
 
@@ -291,26 +291,26 @@ public class Cheburek : MonoBehaviour
 
         if (Stats.instance.hats.Find(c => c.name == "krug").Equipped && isSlow == true)
         {
-            int h = Stats.instance.hats.Find(c => c.name == "krug").level;
-            float _tmp = 0; //skorost' hoda
-            switch (h)
+            int krugLevel = Stats.instance.hats.Find(c => c.name == "krug").level;
+            float slowdown = 0; //skorost' hoda
+            switch (krugLevel)
             {
                 case 0:
-                    _tmp = 2f;
+                    slowdown = 2f;
                     break;
                 case 1:
-                    _tmp = 1.5f;
+                    slowdown = 1.5f;
                     break;
                 case 2:
-                    _tmp = 1.3f;
+                    slowdown = 1.3f;
                     break;
                 default:
-                    _tmp = 1.0f;
+                    slowdown = 1.0f;
                     break;
                     
             }
                 
-            speed = _moveSpeed / _tmp;
+            speed = _moveSpeed / slowdown;
         }
         else
         {
@@ -519,14 +519,12 @@ public class Cheburek : MonoBehaviour
     public float GetAcceleration()
     {
         float posX = transform.position.x;
-        float k = posX / 125;
-
-        return k;
+        return posX / 125;
     }
 
-    internal void MagicEye(bool p)
+    internal void MagicEye(bool show)
     {
-        if (p)
+        if (show)
         {
             _onMagic(true);
             if (_magicEyes)

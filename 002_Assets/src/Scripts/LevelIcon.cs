@@ -119,9 +119,9 @@ public class LevelIcon : MonoBehaviour
         }
     }
 
-    private void confirm_Bought(bool obj)
+    private void confirm_Bought(bool confirmed)
     {
-        if (obj == true)
+        if (confirmed == true)
         {
             if (Stats.instance.GetMoney() - 100 < 0)
             {
@@ -151,9 +151,7 @@ public class LevelIcon : MonoBehaviour
 
     private void SetStarTexture(exSprite sprite, string texture)
     {
-        int index = -1;
-
-        index = _atlas.GetIndexByName(texture);
+        int index = _atlas.GetIndexByName(texture);
         
         if (index != -1)
             sprite.SetSprite(_atlas, index);

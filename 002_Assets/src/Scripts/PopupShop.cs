@@ -115,21 +115,21 @@ public class PopupShop : PopupCore
         foreach (var achivment in list)
         {
             GameObject go = Spawner.Spawn(achPrefab,Vector3.zero, Quaternion.identity);
-            Achievment_menu componets = go.GetComponent<Achievment_menu>();
+            Achievment_menu menuItem = go.GetComponent<Achievment_menu>();
    
-            componets.price.text = achivment.achievmentPrice.ToString();
-            componets.onState += GoOnState;
-            Scroll._achievmentsList.Add(componets);
+            menuItem.price.text = achivment.achievmentPrice.ToString();
+            menuItem.onState += GoOnState;
+            Scroll._achievmentsList.Add(menuItem);
             go.transform.parent =  panek.transform;
             Vector3 position = new Vector3(27,136,-2);
             position.y -= 100 * i;
             go.transform.localPosition = position;
 
-            componets.LblAchievment = achivment.name;
-            componets.LblProgress = achivment.currentCountToGet == 1 ? string.Empty :  "进度 "+achivment.CurrentCounter + "/" + achivment.currentCountToGet;
-            componets.IsGot = achivment.IsGet;
+            menuItem.LblAchievment = achivment.name;
+            menuItem.LblProgress = achivment.currentCountToGet == 1 ? string.Empty :  "进度 "+achivment.CurrentCounter + "/" + achivment.currentCountToGet;
+            menuItem.IsGot = achivment.IsGet;
             achList.Add(achivment);
-            achMenuList.Add(componets);
+            achMenuList.Add(menuItem);
             go.gameObject.SetActiveRecursively(false);
             i++;
         }
@@ -155,36 +155,36 @@ public class PopupShop : PopupCore
         }
     }
 
-    void GoOnState(bool arg1, Achievment_menu arg2)
+    void GoOnState(bool isOpen, Achievment_menu menuItem)
     {
         Debug.Log("GoOnState");
         if(!canOpenAchieve) return;
         canOpenAchieve = false;
-        if (arg1)
+        if (isOpen)
         {
-            int index = achMenuList.FindIndex(c => c == arg2);
-            GameObject par = new GameObject();
+            int index = achMenuList.FindIndex(c => c == menuItem);
+            GameObject group = new GameObject();
             for (int i =index+1; i < achMenuList.Count; i++)
             {
-                achMenuList[i].transform.parent = par.transform;
+                achMenuList[i].transform.parent = group.transform;
             }
-            StartCoroutine(Move(par, false,index));
+            StartCoroutine(Move(group, false,index));
         }
         else
         {
-            int index = achMenuList.FindIndex(c => c == arg2);
-            GameObject par = new GameObject();
+            int index = achMenuList.FindIndex(c => c == menuItem);
+            GameObject group = new GameObject();
             for (int i = index+1; i < achMenuList.Count; i++)
             {
-                achMenuList[i].transform.parent = par.transform;
+                achMenuList[i].transform.parent = group.transform;
             }
-           StartCoroutine( Move(par, true,index));
+           StartCoroutine( Move(group, true,index));
         }
         
 
     }
 
-    IEnumerator Move(GameObject trans, bool up, int index)
+    IEnumerator Move(GameObject group, bool up, int index)
     {
         float from;
         float to;
@@ -209,15 +209,15 @@ public class PopupShop : PopupCore
             elapsedTime += Time.realtimeSinceStartup - lastTime;
             t = elapsedTime / duration;
             lastTime = Time.realtimeSinceStartup;
-            pos = trans.transform.position;
+            pos = group.transform.position;
             pos.y =Mathf.Lerp(from, to, Mathf.Clamp01(t));
-            trans.transform.position = pos;
+            group.transform.position = pos;
             
             yield return null;
         }
-        pos = trans.transform.position;
+        pos = group.transform.position;
         pos.y = to;
-        trans.transform.position = pos;
+        group.transform.position = pos;
         for (int i = index+1; i < achMenuList.Count; i++)
         {
                    achMenuList[i].transform.parent = panek.transform;
@@ -226,13 +226,13 @@ public class PopupShop : PopupCore
         
         Scroll.to += up ? -89 : 89;
         Scroll.achDelta += up ? -89 : 89;
-        Destroy(trans.gameObject);
+        Destroy(group.gameObject);
         canOpenAchieve = true;
     }
 
-    void ItemGotAchivment(Achivment obj)
+    void ItemGotAchivment(Achivment achivment)
     {
-        achMenuList[achList.IndexOf(obj)].IsGot = true;
+        achMenuList[achList.IndexOf(achivment)].IsGot = true;
     }
 
     internal void AchBtnOnUp()
@@ -285,7 +285,7 @@ public class PopupShop : PopupCore
     internal void BtnUpdatesOnUp()
     {
         currentShopPanel = panelUpdates;
-        HideShopPanelAndShowCurrentr();
+        HideShopPanelAndShowCurrent();
         SetSpriteTextureForShopButton(_btnUpdates);
         ItemUpdateSingle.CloseAllUpdates();
     }
@@ -300,14 +300,14 @@ public class PopupShop : PopupCore
         SetSpriteTextureForShopButton(_btnHats);
         currentShopPanel = panelHats;
         shopPanels.ForEach(delegate(GameObject c) { c.SetActiveRecursively(false); });
-        HideShopPanelAndShowCurrentr();
+        HideShopPanelAndShowCurrent();
         ItemUpdateSingle.CloseAllHats();
     }
 
     private void BtnHatsOnUp()
     {
         currentShopPanel = panelHats;
-        HideShopPanelAndShowCurrentr();
+        HideShopPanelAndShowCurrent();
         SetSpriteTextureForShopButton(_btnHats);
         ItemUpdateSingle.CloseAllHats();
     }
@@ -345,7 +345,7 @@ public class PopupShop : PopupCore
         currentPanel.SetActiveRecursively(true);
     }
 
-    private void HideShopPanelAndShowCurrentr()
+    private void HideShopPanelAndShowCurrent()
     {
         shopPanels.ForEach(delegate(GameObject c)
             {

@@ -50,7 +50,7 @@ public class PopupTarget : PopupCore
     void Start()
     {
         _leveltarget.gameObject.AddComponent<TemporaryRusLocalization>().Awake();
-        _play.onUp += _play_onDown;
+        _play.onUp += _play_onUp;
         if (Stats.instance.currentZone != "surv")
         {
             _scorePanel.SetActiveRecursively(true);
@@ -80,18 +80,18 @@ public class PopupTarget : PopupCore
 
         for (int i = 0; i < list.Count; i++)
         {
-            var go = (Task) Instantiate(_taskPrefab);
-            go.TaskItemName = list[i]._taskItemName;
+            var task = Instantiate(_taskPrefab);
+            task.TaskItemName = list[i]._taskItemName;
 
-            go.Count = list[i]._count;
-            go.transform.parent = transform;
-            go.SetSpriteAndCount();
+            task.Count = list[i]._count;
+            task.transform.parent = transform;
+            task.SetSpriteAndCount();
             if (Stats.instance.currentZone == "surv")
             {
-                go.Surv = true;
+                task.Surv = true;
             }
 
-            Vector3 position = go.transform.localPosition;
+            Vector3 position = task.transform.localPosition;
             if (list.Count == 1)
             {
                 position.x = 0;
@@ -106,12 +106,12 @@ public class PopupTarget : PopupCore
             }
 
             position.y = -39;
-            go.transform.localPosition = position;
-            go.transform.localScale = new Vector3(1, 1, 1);
+            task.transform.localPosition = position;
+            task.transform.localScale = new Vector3(1, 1, 1);
         }
     }
 
-    private void _play_onDown()
+    private void _play_onUp()
     {
         
         Hide();

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class TemporaryRusLocalization : MonoBehaviour
 {
-    // Nothing to change: the texts come localised from Stats and the fonts are art.
+    // Empty: the texts come localised from Stats and the fonts are art.
     public void Awake()
     {
     }

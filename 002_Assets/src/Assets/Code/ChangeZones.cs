@@ -39,8 +39,7 @@ public class ChangeZones : MonoBehaviour
 
     void SetSpriteTexture(exSprite sprite, string texture, exAtlas atlas)
     {
-        int index = -1;
-        index = atlas.GetIndexByName(texture);
+        int index = atlas.GetIndexByName(texture);
 
 		if (index != -1)
 		{

@@ -34,9 +34,7 @@ public class Confirm : MonoBehaviour
         {
             _lblPrice.text = value;
 
-            int index = -1;
-            
-            index = _atlas.GetIndexByName(value);
+            int index = _atlas.GetIndexByName(value);
 
             if (index != -1)
             {
@@ -82,8 +80,8 @@ public class Confirm : MonoBehaviour
     private GameObject survText;
     void Start()
     {
-        _btnYes.onDown += new OnButton(_btnYes_onDown);
-        _btnNo.onDown += new OnButton(_btnNo_onDown);
+        _btnYes.onDown += _btnYes_onDown;
+        _btnNo.onDown += _btnNo_onDown;
     }
 
 	void _btnNo_onDown()

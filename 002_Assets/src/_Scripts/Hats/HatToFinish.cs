@@ -15,15 +15,15 @@ public class HatToFinish : MonoBehaviour
             Destroy(_hat.gameObject);
         if (Stats.instance.hats.Find(c => c.Equipped) != null)
         {
-            HatsHolder tmp = Stats.instance.hats.Find(c => c.Equipped);
+            HatsHolder equipped = Stats.instance.hats.Find(c => c.Equipped);
 
-            _hat = (GameObject)Instantiate(Resources.Load(tmp.name));
+            _hat = (GameObject)Instantiate(Resources.Load(equipped.name));
 
-            Hat hh = _hat.GetComponent<Hat>();
+            Hat hat = _hat.GetComponent<Hat>();
 
-            hh.transform.parent = transform;
-            hh.transform.localPosition = hh.finishPos;
-            hh.transform.localScale = Vector3.one;
+            hat.transform.parent = transform;
+            hat.transform.localPosition = hat.finishPos;
+            hat.transform.localScale = Vector3.one;
 
             _hat.layer = LayerMask.NameToLayer("GUI");
         }
