@@ -20,15 +20,15 @@ public class TouchController : MonoBehaviour
 	{
 		if(Input.touchCount == 0) return;
 		
-		Touch stamp = Input.GetTouch(0);
+		Touch touch = Input.GetTouch(0);
 		
-		switch(stamp.phase){
-			case TouchPhase.Began: Raycast(stamp); break;
+		switch(touch.phase){
+			case TouchPhase.Began: Raycast(touch); break;
 			case TouchPhase.Moved:
 			case TouchPhase.Stationary:
-				if(stamp.phase == TouchPhase.Moved && _target == null){ Raycast(stamp); }
+				if(touch.phase == TouchPhase.Moved && _target == null){ Raycast(touch); }
 				if(_target != null){
-					Vector3 position = _camera.ScreenToWorldPoint(stamp.position);
+					Vector3 position = _camera.ScreenToWorldPoint(touch.position);
 					position.z = _target.transform.position.z;
 					_target.transform.position = position;
 				}

@@ -74,63 +74,63 @@ public class ZoneScroller : MonoBehaviour
 
 	private void Awake()
 	{
-		this._buttonBack.onUp += new OnButton(this._buttonBack_onUp);
-		this.menuChanger.onChooseMenu += new Action<bool>(this.menuChanger_onChooseMenu);
+		this._buttonBack.onUp += this._buttonBack_onUp;
+		this.menuChanger.onChooseMenu += this.menuChanger_onChooseMenu;
 		this.canPush = true;
 	}
 
 	private void Start()
 	{
 		AudioPlayer.instance.PlayMusic("main2");
-		int num = 0;
+		int levelIndex = 0;
 		for (int i = 0; i < 4; i++)
 		{
 			for (int j = 0; j < 4; j++)
 			{
-				LevelIcon componentInChildren = ((GameObject)UnityEngine.Object.Instantiate(this._levelIconPrefab)).GetComponentInChildren<LevelIcon>();
-				componentInChildren.transform.parent.parent = this._panelLevels;
-				componentInChildren.transform.parent.localPosition = new Vector2((float)(j * 100), (float)(i * -130));
-				componentInChildren.isActive = this.GetLevelIsActive(0, num);
-				num++;
-				componentInChildren.SetLevelNumber(num);
-				this._levelIcons.Add(componentInChildren);
+				LevelIcon levelIcon = UnityEngine.Object.Instantiate(this._levelIconPrefab).GetComponentInChildren<LevelIcon>();
+				levelIcon.transform.parent.parent = this._panelLevels;
+				levelIcon.transform.parent.localPosition = new Vector2(j * 100, i * -130);
+				levelIcon.isActive = this.GetLevelIsActive(0, levelIndex);
+				levelIndex++;
+				levelIcon.SetLevelNumber(levelIndex);
+				this._levelIcons.Add(levelIcon);
 			}
 		}
 		this._panelLevels.gameObject.SetActiveRecursively(false);
 		this.PlaceZones();
-		int num2 = 0;
+		int activeStars = 0;
 		for (int k = 0; k < this._zoneNames.Length; k++)
 		{
-			ZoneIcon component = ((GameObject)UnityEngine.Object.Instantiate(this._zoneIconPrefab)).GetComponent<ZoneIcon>();
-			component.name = this._zoneNames[k];
-			component.zoneNumber = k;
-			component.lockMessage = this._zoneLockMessages[k];
-			this.SetSpriteTexture(component.sprite, this._zoneNames[k]);
-			component.transform.parent = this._panelZones;
-			component.transform.localPosition = new Vector2((float)(k * 450), 90f);
-			component.SetStarCount(this.GetZoneStarCount(k));
-			component.IsActive = this.GetZoneIsActive(k);
-			component.SetScore(Stats.instance.GetScoreForZone(k));
-			component.onZoneUp += new Action<ZoneIcon>(this.zoneIcon_onZoneUp);
-			component.zoneName = this._zoneNames[k];
-			this._zoneIcons.Add(component);
-			if (component.IsActive)
+			ZoneIcon zoneIcon = UnityEngine.Object.Instantiate(this._zoneIconPrefab).GetComponent<ZoneIcon>();
+			zoneIcon.name = this._zoneNames[k];
+			zoneIcon.zoneNumber = k;
+			zoneIcon.lockMessage = this._zoneLockMessages[k];
+			this.SetSpriteTexture(zoneIcon.sprite, this._zoneNames[k]);
+			zoneIcon.transform.parent = this._panelZones;
+			zoneIcon.transform.localPosition = new Vector2(k * ZONE_ICON_OFFSET, 90f);
+			zoneIcon.SetStarCount(this.GetZoneStarCount(k));
+			zoneIcon.IsActive = this.GetZoneIsActive(k);
+			zoneIcon.SetScore(Stats.instance.GetScoreForZone(k));
+			zoneIcon.onZoneUp += this.zoneIcon_onZoneUp;
+			zoneIcon.zoneName = this._zoneNames[k];
+			this._zoneIcons.Add(zoneIcon);
+			if (zoneIcon.IsActive)
 			{
-				num2 += component.GetStarCount();
+				activeStars += zoneIcon.GetStarCount();
 			}
-			exSprite component2 = ((GameObject)UnityEngine.Object.Instantiate(this._scrollThumbPrefab)).GetComponent<exSprite>();
-			component2.name = "scrollThumb_" + k;
-			component2.transform.parent = this._panelThumbs;
-			component2.transform.localPosition = new Vector2((float)(k * 40), -195f);
-			this._scrollThumbs.Add(component2);
+			exSprite scrollThumb = UnityEngine.Object.Instantiate(this._scrollThumbPrefab).GetComponent<exSprite>();
+			scrollThumb.name = "scrollThumb_" + k;
+			scrollThumb.transform.parent = this._panelThumbs;
+			scrollThumb.transform.localPosition = new Vector2(k * 40, -195f);
+			this._scrollThumbs.Add(scrollThumb);
 		}
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("button_surv"));
-		gameObject.transform.parent = this._panelLevels;
-		gameObject.transform.localPosition = new Vector3(204f, -500f, 0f);
-		this._survButton = gameObject.GetComponent<SpriteButton>();
+		GameObject survButtonObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("button_surv"));
+		survButtonObject.transform.parent = this._panelLevels;
+		survButtonObject.transform.localPosition = new Vector3(204f, -500f, 0f);
+		this._survButton = survButtonObject.GetComponent<SpriteButton>();
 		this._survButton.gameObject.SetActiveRecursively(false);
-		this.TotalStars = num2;
-		this._panelThumbs.transform.Translate((float)(-(float)this._scrollThumbs.Count * 20 + 20), 0f, 0f);
+		this.TotalStars = activeStars;
+		this._panelThumbs.transform.Translate(-this._scrollThumbs.Count * 20 + 20, 0f, 0f);
 		this.SetSpriteTexture(this._scrollThumbs[0], "scroll_thumb_full");
 		if (Stats.instance.chooseMenuOrLevels)
 		{
@@ -154,9 +154,9 @@ public class ZoneScroller : MonoBehaviour
 		}
 	}
 
-	private void menuChanger_onChooseMenu(bool obj)
+	private void menuChanger_onChooseMenu(bool isMenu)
 	{
-		this._panelZones.gameObject.active = !obj;
+		this._panelZones.gameObject.active = !isMenu;
 	}
 
 	private void PlaceZones()
@@ -215,19 +215,19 @@ public class ZoneScroller : MonoBehaviour
 			}
 			else
 			{
-				LoadingScreen component = ((GameObject)UnityEngine.Object.Instantiate(this._loadingScreenPrefab)).GetComponent<LoadingScreen>();
-				component.levelName = "test";
+				LoadingScreen loadingScreen = UnityEngine.Object.Instantiate(this._loadingScreenPrefab).GetComponent<LoadingScreen>();
+				loadingScreen.levelName = "test";
 			}
 		}
 		else
 		{
-			int num = 0;
-			foreach (LevelIcon current in this._levelIcons)
+			int levelIndex = 0;
+			foreach (LevelIcon levelIcon in this._levelIcons)
 			{
-				current.starCount = Stats.instance.GetLevelStartByNumber(16 * zoneIcon.zoneNumber + num++);
+				levelIcon.starCount = Stats.instance.GetLevelStartByNumber(16 * zoneIcon.zoneNumber + levelIndex++);
 			}
-			float num2 = Mathf.Abs(this._panelZones.localPosition.x % 450f);
-			if (num2 >= 0f && num2 <= 10f)
+			float offset = Mathf.Abs(this._panelZones.localPosition.x % ZONE_ICON_OFFSET);
+			if (offset >= 0f && offset <= 10f)
 			{
 				this._panelZones.gameObject.SetActiveRecursively(false);
 				this._panelThumbs.gameObject.SetActiveRecursively(false);
@@ -276,14 +276,14 @@ public class ZoneScroller : MonoBehaviour
 				Vector3 panelPos = this._panelZones.localPosition;
 				bool isLeftScroll = (curPos.x - lastPos.x >= 0f) ? false : true;
 				panelPos.x += curPos.x - lastPos.x;
-				panelPos.x = Mathf.Clamp(panelPos.x, (float)(-(float)(this._zoneIcons.Count * 450) + 225), 225f);
+				panelPos.x = Mathf.Clamp(panelPos.x, -this._zoneIcons.Count * ZONE_ICON_OFFSET + 225, 225f);
 				this._panelZones.localPosition = panelPos;
 				lastPos = curPos;
-				if (panelPos.x <= (float)((this._currentPanelPos + 1) * -450 + 450) && this._currentPanelPos < this._zoneNames.Length - 1 && isLeftScroll)
+				if (panelPos.x <= (this._currentPanelPos + 1) * -ZONE_ICON_OFFSET + ZONE_ICON_OFFSET && this._currentPanelPos < this._zoneNames.Length - 1 && isLeftScroll)
 				{
 					this._currentPanelPos++;
 				}
-				else if (panelPos.x > (float)(this._currentPanelPos * -450 - 50) && this._currentPanelPos > 0 && !isLeftScroll)
+				else if (panelPos.x > this._currentPanelPos * -ZONE_ICON_OFFSET - 50 && this._currentPanelPos > 0 && !isLeftScroll)
 				{
 					this._currentPanelPos--;
 				}
@@ -293,7 +293,7 @@ public class ZoneScroller : MonoBehaviour
 		ZoneScroller.isScrollZones = false;
 		this.canPush = true;
 		this.SetCurrentScrollThumb();
-		Vector2 pos = new Vector2((float)(this._currentPanelPos * -450), 0f);
+		Vector2 pos = new Vector2(this._currentPanelPos * -ZONE_ICON_OFFSET, 0f);
 		Vector2 startpos = this._panelZones.localPosition;
 		float t = 0f;
 		while (t < 1f)
@@ -319,12 +319,12 @@ public class ZoneScroller : MonoBehaviour
 	{
 		if (zoneNumber != Stats.instance.zoneCount - 1)
 		{
-			int num = 0;
+			int stars = 0;
 			for (int i = 0; i < 16; i++)
 			{
-				num += Stats.instance.StarsForLevel[i + zoneNumber * 16];
+				stars += Stats.instance.StarsForLevel[i + zoneNumber * 16];
 			}
-			return num;
+			return stars;
 		}
 		return 0;
 	}
@@ -349,14 +349,12 @@ public class ZoneScroller : MonoBehaviour
 
 	private void SetSpriteTexture(exSprite sprite, string texture)
 	{
-		int num = -1;
-		exAtlas[] atlases = this._atlases;
-		foreach (exAtlas exAtlas in atlases)
+		foreach (exAtlas atlas in this._atlases)
 		{
-			num = exAtlas.GetIndexByName(texture);
-			if (num != -1)
+			int index = atlas.GetIndexByName(texture);
+			if (index != -1)
 			{
-				sprite.SetSprite(exAtlas, num);
+				sprite.SetSprite(atlas, index);
 				break;
 			}
 		}

@@ -9,7 +9,7 @@ public class Scroll : MonoBehaviour {
     private const float inertiaDuration = 0.5f;
     public static bool canScroll;
 
-    private Vector3 CurrlastMouse;
+    private Vector3 currentMouse;
     [SerializeField]
     private float _itemSize;
     [SerializeField]
@@ -41,7 +41,7 @@ public class Scroll : MonoBehaviour {
 
     private Vector3 lastMousePos = Vector3.zero;
     private Vector3 touchDelta = Vector3.zero;
-    private Vector3 tmpPos = Vector3.zero;
+    private Vector3 pressPos = Vector3.zero;
 
     void Awake() {
         _transform = _panel.transform;
@@ -78,7 +78,7 @@ public class Scroll : MonoBehaviour {
             canScroll = false;
             lastMousePos = Input.mousePosition;
             touchDelta = Vector3.zero;
-            tmpPos = Input.mousePosition;
+            pressPos = Input.mousePosition;
         }
         if (Input.GetMouseButtonUp(0)) {
             isBlocking = false;
@@ -92,7 +92,7 @@ public class Scroll : MonoBehaviour {
         if (isScrolling) {
             touchDelta = currMousePos - lastMousePos;
             lastMousePos = currMousePos;            
-            if (Mathf.Abs(tmpPos.y - Input.mousePosition.y) > 5) {
+            if (Mathf.Abs(pressPos.y - Input.mousePosition.y) > 5) {
                 isBlocking = true;
             }
         }
@@ -161,7 +161,7 @@ public class Scroll : MonoBehaviour {
             }
         }
 
-        CurrlastMouse = Input.mousePosition;
+        currentMouse = Input.mousePosition;
 
         if (Input.GetMouseButtonDown(0)) {
             dragging = true;
@@ -182,15 +182,15 @@ public class Scroll : MonoBehaviour {
                 if (Mathf.Abs(lastPos.y - GetInputPos().y) > 0) {
                     canScroll = false;
                     Vector3 panelPos = _panel.transform.localPosition;
-                    float disX = 0;
+                    float deltaY = 0;
                     if (lastPos.y != Input.mousePosition.y) {
-                        disX = lastMouse.y - CurrlastMouse.y;
+                        deltaY = lastMouse.y - currentMouse.y;
                     } else {
-                        disX = 0;
+                        deltaY = 0;
                     }
-                    lastMouse = CurrlastMouse;
+                    lastMouse = currentMouse;
 
-                    panelPos.y -= disX * 3;
+                    panelPos.y -= deltaY * 3;
                     panelPos.z = -1;
 
                     panelPos.y = Mathf.Clamp(panelPos.y, from, to);
@@ -201,15 +201,15 @@ public class Scroll : MonoBehaviour {
                 if (Mathf.Abs(lastPos.y - GetInputPos().y) > 0) {
                     canScroll = false;
                     Vector3 panelPos = _panel.transform.localPosition;
-                    float disX = 0;
+                    float deltaY = 0;
                     if (lastPos.y != Input.mousePosition.y) {
-                        disX = lastMouse.y - CurrlastMouse.y;
+                        deltaY = lastMouse.y - currentMouse.y;
                     } else {
-                        disX = 0;
+                        deltaY = 0;
                     }
-                    lastMouse = CurrlastMouse;
+                    lastMouse = currentMouse;
 
-                    panelPos.y -= disX * 3;
+                    panelPos.y -= deltaY * 3;
                     panelPos.z = -1;
 
                     panelPos.y = Mathf.Clamp(panelPos.y, from, to);
@@ -239,8 +239,8 @@ public class Scroll : MonoBehaviour {
         } else {
             float speed = touch.touchDelta.y / touch.TouchTime / 30f;
             float startTime = Time.realtimeSinceStartup;
-            bool tmp = true;
-            while (tmp) {
+            bool keepScrolling = true;
+            while (keepScrolling) {
                 Vector3 panelPos = _panel.transform.localPosition;
                 speed -= Mathf.Abs(Time.realtimeSinceStartup - startTime) * 0.6f * speed;
                 panelPos.y -= speed;
@@ -249,11 +249,11 @@ public class Scroll : MonoBehaviour {
                 _panel.transform.localPosition = panelPos;
                 if (touch.touchDelta.y / touch.TouchTime > 0) {
                     if (speed < 0.5f) {
-                        tmp = false;
+                        keepScrolling = false;
                     }
                 } else {
                     if (speed > 0.5f) {
-                        tmp = false;
+                        keepScrolling = false;
                     }
                 }
                 yield return null;

@@ -40,17 +40,17 @@ public partial class Inventory : MonoBehaviour
         {
             return;
         }
-        GameObject gameObject = Object.Instantiate(prefab) as GameObject;
-        ItemInventory component = gameObject.GetComponent<ItemInventory>();
-        component.itemName = itemUp.name;
-        component.SetIcon();
-        component.IsEquipped = itemUp.Equipped;
-        component.IsHat = false;
-        component.transform.parent = panel.transform;
-        component.transform.localPosition = new Vector3(this.localPos.x + (this.delta * this.inventory.Count), this.localPos.y, this.localPos.z);
-        component.UpdateView();
+        GameObject itemObject = Object.Instantiate(prefab);
+        ItemInventory item = itemObject.GetComponent<ItemInventory>();
+        item.itemName = itemUp.name;
+        item.SetIcon();
+        item.IsEquipped = itemUp.Equipped;
+        item.IsHat = false;
+        item.transform.parent = panel.transform;
+        item.transform.localPosition = new Vector3(this.localPos.x + (this.delta * this.inventory.Count), this.localPos.y, this.localPos.z);
+        item.UpdateView();
         this.softClip.UpdateClipList();
-        this.inventory.Add(component);
+        this.inventory.Add(item);
     }
 
     internal void Add(HatsHolder itemUp)
@@ -59,24 +59,24 @@ public partial class Inventory : MonoBehaviour
         {
             return;
         }
-        GameObject gameObject = Object.Instantiate(prefab) as GameObject;
-        ItemInventory component = gameObject.GetComponent<ItemInventory>();
-        component.itemName = itemUp.name;
-        component.SetIcon();
-        component.IsEquipped = itemUp.Equipped;
-        component.IsHat = true;
-        component.transform.parent = panel.transform;
-        component.transform.localPosition = new Vector3(localPos.x + (delta * inventory.Count), localPos.y, localPos.z);
-        component.UpdateView();
+        GameObject itemObject = Object.Instantiate(prefab);
+        ItemInventory item = itemObject.GetComponent<ItemInventory>();
+        item.itemName = itemUp.name;
+        item.SetIcon();
+        item.IsEquipped = itemUp.Equipped;
+        item.IsHat = true;
+        item.transform.parent = panel.transform;
+        item.transform.localPosition = new Vector3(localPos.x + (delta * inventory.Count), localPos.y, localPos.z);
+        item.UpdateView();
         softClip.UpdateClipList();
-        inventory.Add(component);
+        inventory.Add(item);
 
-        if (component.IsEquipped)
+        if (item.IsEquipped)
         {
-            component.EquipHat();
+            item.EquipHat();
         }
 
-        Destroy(component.upgradeCount.gameObject);
+        Destroy(item.upgradeCount.gameObject);
     }
 
     private void OnEnable()
@@ -96,8 +96,6 @@ public partial class Inventory : MonoBehaviour
     [Obsolete]
     private void Update2()
     {
-        Touch touch;
-        Vector3 vector2;
     }
 
     private Vector2 GetInputPos()

@@ -10,7 +10,7 @@ public partial class Inventory
     private bool isScrolling;
     private Vector3 touchDelta;
 
-    private Vector3 tmpPos;
+    private Vector3 pressPos;
     private bool isBlocking = false;
 
     public static Inventory instance { get; private set; }
@@ -27,13 +27,13 @@ public partial class Inventory
         {
             return;
         }
-        GameObject gameObject = Object.Instantiate(prefab) as GameObject;
-        ItemInventory component = gameObject.GetComponent<ItemInventory>();
-        component.itemName = itemUP.withLevelsUpdate ? itemUP.hh.name : itemUP.uh.name;
-        component.SetIcon();
-        component.IsEquipped = true;
-        component.IsHat = itemUP.withLevelsUpdate;
-        if (component.IsHat)
+        GameObject itemObject = Object.Instantiate(prefab);
+        ItemInventory item = itemObject.GetComponent<ItemInventory>();
+        item.itemName = itemUP.withLevelsUpdate ? itemUP.hh.name : itemUP.uh.name;
+        item.SetIcon();
+        item.IsEquipped = true;
+        item.IsHat = itemUP.withLevelsUpdate;
+        if (item.IsHat)
         {
             if (inventory.FindAll(c => (c.itemName != itemUP.hh.name && c.isHat)).Count() != 0)
             {
@@ -42,17 +42,17 @@ public partial class Inventory
                 hats.ForEach(c2 => c2.DestroyHat());
                 Stats.instance.hats.Find(c3 => c3.name == itemUP.hh.name).Equipped = true;
             }
-            component.EquipHat();
+            item.EquipHat();
         }
         else
         {
             Stats.instance.updates.Find(c3 => c3.name == itemUP.uh.name).Equipped = true;
         }
-        component.transform.parent = panel.transform;
-        component.transform.localPosition = new Vector3(localPos.x + (delta * inventory.Count), localPos.y, localPos.z);
-        inventory.Add(component);
+        item.transform.parent = panel.transform;
+        item.transform.localPosition = new Vector3(localPos.x + (delta * inventory.Count), localPos.y, localPos.z);
+        inventory.Add(item);
         softClip.UpdateClipList();
-        gameObject.SetActiveRecursively(false);
+        itemObject.SetActiveRecursively(false);
     }
 
     private void Update()
@@ -67,7 +67,7 @@ public partial class Inventory
             isScrolling = true;
             lastMousePos = Input.mousePosition;
             touchDelta = Vector3.zero;
-            tmpPos = Input.mousePosition;
+            pressPos = Input.mousePosition;
         }
         if (Input.GetMouseButtonUp(0))
         {
@@ -83,7 +83,7 @@ public partial class Inventory
         {
             touchDelta = msPos - lastMousePos;
             lastMousePos = msPos;
-            if (Mathf.Abs(tmpPos.x - Input.mousePosition.x) > 5)
+            if (Mathf.Abs(pressPos.x - Input.mousePosition.x) > 5)
             {
                 isBlocking = true;
             }

@@ -13,7 +13,7 @@ public class ItemHat : MonoBehaviour
     [SerializeField]
     private int price;
 
-    private void button_onDown()
+    private void button_onUp()
     {
         if (isBought)
         {
@@ -32,7 +32,7 @@ public class ItemHat : MonoBehaviour
 
     private void Start()
     {
-        button.onUp += new OnButton(this.button_onDown);
+        button.onUp += this.button_onUp;
     }
 
     public bool IsBought

@@ -73,16 +73,16 @@ public class ItemInventory : MonoBehaviour
 
     private void Awake()
     {
-        this.button.onUp += new OnButton(this.ButtonOnDown);
-        this.bg.GetComponent<ScaleButton>().onUp += new OnButton(this.ItemInventoryOnDown);
+        this.button.onUp += this.ButtonOnUp;
+        this.bg.GetComponent<ScaleButton>().onUp += this.ItemInventoryOnUp;
     }
 
-    private void ItemInventoryOnDown()
+    private void ItemInventoryOnUp()
     {
         if (itemTip == null)
         {
-            GameObject obj2 = UnityEngine.Object.Instantiate(Resources.Load("popupItem")) as GameObject;
-            itemTip = obj2.GetComponent<PopupItem>();
+            GameObject popupObject = UnityEngine.Object.Instantiate(Resources.Load("popupItem")) as GameObject;
+            itemTip = popupObject.GetComponent<PopupItem>();
         }
         this.ConfigTip();
         itemTip.Show();
@@ -106,7 +106,7 @@ public class ItemInventory : MonoBehaviour
         }
     }
 
-    private void ButtonOnDown()
+    private void ButtonOnUp()
     {
         if (!button.GetComponent<Renderer>().enabled)
             return;
@@ -126,8 +126,8 @@ public class ItemInventory : MonoBehaviour
                     Inventory.instance.inventory.FindAll(c2 => (c2.itemName != this.itemName) && c2.isHat).ForEach(c2 => c2.IsEquipped = false);
                     Inventory.instance.inventory.FindAll(c2 => (c2.itemName != this.itemName) && c2.isHat).ForEach(c2 => c2.DestroyHat());
                 }
-                GameObject gameObject = Object.Instantiate(Resources.Load(itemName)) as GameObject;
-                this.hat = gameObject.GetComponent<Hat>();
+                GameObject hatObject = Object.Instantiate(Resources.Load(itemName)) as GameObject;
+                this.hat = hatObject.GetComponent<Hat>();
                 if (Application.loadedLevelName == "test")
                 {
                     hat.gameObject.layer = LayerMask.NameToLayer("GUI");
@@ -173,8 +173,8 @@ public class ItemInventory : MonoBehaviour
             Inventory.instance.inventory.FindAll(c2 => (c2.itemName != this.itemName) && c2.isHat).ForEach(c2 => c2.IsEquipped = false);
             Inventory.instance.inventory.FindAll(c2 => (c2.itemName != this.itemName) && c2.isHat).ForEach(c2 => c2.DestroyHat());
         }
-        GameObject gameObject = Object.Instantiate(Resources.Load(itemName)) as GameObject;
-        this.hat = gameObject.GetComponent<Hat>();
+        GameObject hatObject = Object.Instantiate(Resources.Load(itemName)) as GameObject;
+        this.hat = hatObject.GetComponent<Hat>();
         if (Application.loadedLevelName == "test")
         {
             hat.transform.parent = Cheburek2.Instance.GetBodyTransform();
@@ -220,8 +220,7 @@ public class ItemInventory : MonoBehaviour
 
     private void SetTexture(string texture)
     {
-        int index = -1;
-        index = itemAtlas.GetIndexByName(texture);
+        int index = itemAtlas.GetIndexByName(texture);
         if (index != -1)
         {
             if (bg != null)
@@ -261,9 +260,9 @@ public class ItemInventory : MonoBehaviour
     private void OnBecameVisible()
     {
         MonoBehaviour.print("yes");
-        Collider[] componentsInChildren = base.GetComponentsInChildren<Collider>();
+        Collider[] colliders = base.GetComponentsInChildren<Collider>();
 
-        foreach (Collider c in componentsInChildren)
+        foreach (Collider c in colliders)
         {
             c.enabled = true;
         }
@@ -272,9 +271,9 @@ public class ItemInventory : MonoBehaviour
     private void OnBecameInvisible()
     {
         MonoBehaviour.print("no");
-        Collider[] componentsInChildren = base.GetComponentsInChildren<Collider>();
+        Collider[] colliders = base.GetComponentsInChildren<Collider>();
 
-        foreach (Collider c in componentsInChildren)
+        foreach (Collider c in colliders)
         {
             c.enabled = false;
         }

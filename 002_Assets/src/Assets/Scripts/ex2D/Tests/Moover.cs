@@ -47,9 +47,9 @@ public class Moover : MonoBehaviour
             distance += touchDelta.y;
         }
 
-        Vector3 tmp = target.transform.position;
+        Vector3 targetPos = target.transform.position;
 
-        if ((tmp.y + touchDelta.y) > 716 || (tmp.y + touchDelta.y) < 40)
+        if ((targetPos.y + touchDelta.y) > 716 || (targetPos.y + touchDelta.y) < 40)
             return;
 
         target.transform.position += new Vector3(0, touchDelta.y, 0);
@@ -73,7 +73,6 @@ public class Moover : MonoBehaviour
 
             if ((targetPos.y + speed * Time.deltaTime) > 716 || (targetPos.y + speed * Time.deltaTime) < 40)
                 yield break;
-            Vector3 pos = transform.position;
             t -= Time.deltaTime;
             targetPos.y += speed * Time.deltaTime;
             target.transform.position = targetPos;

@@ -10,14 +10,14 @@ public class Mover : MonoBehaviour
 
     private Vector3 vectorDirection;
 
-    private float starTime;
+    private float startTime;
 
     void OnEnable()
     {
-        starTime = Time.time;
+        startTime = Time.time;
         appleTranf = transform;
-        int intTmp = UnityEngine.Random.Range(0, 4);
-        switch (intTmp)
+        int direction = UnityEngine.Random.Range(0, 4);
+        switch (direction)
         {
             case 0:
                 vectorDirection = Vector3.up;
@@ -41,7 +41,7 @@ public class Mover : MonoBehaviour
     {
         appleTranf.position += vectorDirection * speed * Time.deltaTime;
 
-        if (Time.time > starTime + 2)
+        if (Time.time > startTime + 2)
         {
             Spawner.Destroy(gameObject);
         }
