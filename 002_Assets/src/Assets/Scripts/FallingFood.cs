@@ -17,8 +17,8 @@ public class FallingFood : MonoBehaviour
 		this._camera = Camera.main;
 		this._transform = base.transform;
 		this._sprite.SetSprite(this._atlas, this._atlas.GetIndexByName("fallingF" + UnityEngine.Random.Range(0, 7)));
-		this._fallingSpeed = (float)UnityEngine.Random.Range(100, 300);
-		this._rotation = (float)UnityEngine.Random.Range(-50, 51);
+		this._fallingSpeed = UnityEngine.Random.Range(100, 300);
+		this._rotation = UnityEngine.Random.Range(-50, 51);
 	}
 
 	private void Update()

@@ -20,8 +20,8 @@ public class FallingFoodSpawner : MonoBehaviour
 	{
 		if (Time.time - this._lastTime >= this._interval)
 		{
-			GameObject gameObject = Spawner.Spawn(this._fallingFoodPrefab, new Vector3((float)UnityEngine.Random.Range(-240, 240), 500f, 1900f), Quaternion.identity);
-			gameObject.transform.parent = this._foodGroup.transform;
+			GameObject fallingFood = Spawner.Spawn(this._fallingFoodPrefab, new Vector3(UnityEngine.Random.Range(-240, 240), 500f, 1900f), Quaternion.identity);
+			fallingFood.transform.parent = this._foodGroup.transform;
 			this.Start();
 		}
 	}

@@ -34,7 +34,7 @@ public class FlyingFood : MonoBehaviour
     private List<ItemsRandom> goodItemsRandom;
     [SerializeField]
     private List<ItemsRandom> goodNewItemsRandom;
-    private float _moveDelay = 1f;
+    private float _speedChange = 1f;
     private float _moveMaxSpeed = 6f;
     [SerializeField]
     private int pillItemsRandom;
@@ -61,7 +61,7 @@ public class FlyingFood : MonoBehaviour
     private static readonly string[] _newGoodFoodTextures =
     new string[] { "chokko", "coconat", "hotdog", "icecream", "makarone1", "makarone2", "penaple" };
     private static string[] _tabletTextures = new string[] { "tablet1", "tablet2", "tablet3", "tablet4", "tablet5" };
-    private static string _pillTextures = "Med";
+    private static string _pillTexture = "Med";
     public static int canCandyFall = 20;
     public static float _randomOffset = 0f;
 
@@ -91,11 +91,10 @@ public class FlyingFood : MonoBehaviour
         currentTransform.position = new Vector2(Random.Range(-240, 240), 0f);
         currentTransform.Rotate(0f, 0f, Random.Range(0, 360));
         currentTransform.localScale = Vector3.one;
-        float currentTime;
-        currentTime = GameController._currentTime;
+        float currentTime = GameController._currentTime;
         if (currentTime > updateSpeedTime)
         {
-            _moveSpeed += _moveDelay * (currentTime - (currentTime % updateSpeedTime)) / updateSpeedTime;
+            _moveSpeed += _speedChange * (currentTime - (currentTime % updateSpeedTime)) / updateSpeedTime;
             if (_moveSpeed > _moveMaxSpeed)
             {
                 _moveSpeed = _moveMaxSpeed;
@@ -111,14 +110,14 @@ public class FlyingFood : MonoBehaviour
         {
             if (Stats.instance.currentZoneNumber == 0)
             {
-                _moveDelay = Stats.instance.levelsConfig[Stats.instance.levelsConfig.Length - 2].itemsSpeedChange;
+                _speedChange = Stats.instance.levelsConfig[Stats.instance.levelsConfig.Length - 2].itemsSpeedChange;
                 _moveSpeed = Stats.instance.levelsConfig[Stats.instance.levelsConfig.Length - 2].itemsStartSpeed;
                 _moveMaxSpeed = Stats.instance.levelsConfig[Stats.instance.levelsConfig.Length - 2].itemsMaxSpeed;
                 updateSpeedTime = Stats.instance.levelsConfig[Stats.instance.levelsConfig.Length - 2].itemsTimeDelay;
             }
             else
             {
-                _moveDelay = Stats.instance.levelsConfig.Last().itemsSpeedChange;
+                _speedChange = Stats.instance.levelsConfig.Last().itemsSpeedChange;
                 _moveSpeed = Stats.instance.levelsConfig.Last().itemsStartSpeed;
                 _moveMaxSpeed = Stats.instance.levelsConfig.Last().itemsMaxSpeed;
                 updateSpeedTime = Stats.instance.levelsConfig.Last().itemsTimeDelay;
@@ -126,7 +125,7 @@ public class FlyingFood : MonoBehaviour
         }
         else
         {
-            _moveDelay = Stats.instance.levelsConfig[Stats.instance.currentLevel].itemsSpeedChange;
+            _speedChange = Stats.instance.levelsConfig[Stats.instance.currentLevel].itemsSpeedChange;
             _moveSpeed = Stats.instance.levelsConfig[Stats.instance.currentLevel].itemsStartSpeed;
             _moveMaxSpeed = Stats.instance.levelsConfig[Stats.instance.currentLevel].itemsMaxSpeed;
             updateSpeedTime = Stats.instance.levelsConfig[Stats.instance.currentLevel].itemsTimeDelay;
@@ -193,12 +192,11 @@ public class FlyingFood : MonoBehaviour
                 if (candy.isBought && candy.Equipped)
                     candyBonus += candy.level + 1;
 
-                float deffender = 0;
                 float chance = 2.7f;
 
-                deffender = (Game.counter + 1) * chance * candyBonus;
+                float candyChance = (Game.counter + 1) * chance * candyBonus;
 
-                if (rand < deffender)
+                if (rand < candyChance)
                 {
                     canCandyFall--;
                     SetTexture("candy");
@@ -213,16 +211,15 @@ public class FlyingFood : MonoBehaviour
             List<UpdatesHolder> updResList = Stats.instance.updates.FindAll(c => c.isBought && c.Equipped && c.Count > 0);
             if (updResList.Count != 0)
             {
-                int updInd = -1;
-                int curRan = Random.Range(0, updResList.Count);
-                string folderName = updResList[curRan].name;
-                updInd = _updatesAtlas.GetIndexByName(folderName);
+                int randomIndex = Random.Range(0, updResList.Count);
+                string updateName = updResList[randomIndex].name;
+                int updInd = _updatesAtlas.GetIndexByName(updateName);
 
                 if (_sprite != null)
                 {
                     _sprite.SetSprite(_updatesAtlas, updInd);
                 }
-                name = folderName;
+                name = updateName;
                 _type = FoodType.UPDATE;
                 return;
             }
@@ -234,7 +231,7 @@ public class FlyingFood : MonoBehaviour
 
             if (acumRandom > rand)
             {
-                _type = (_goodFoodTextures.Contains(item.name) || _newGoodFoodTextures.Contains(item.name) || _pillTextures.Contains(item.name) ? FoodType.GOOD : FoodType.BAD);
+                _type = (_goodFoodTextures.Contains(item.name) || _newGoodFoodTextures.Contains(item.name) || _pillTexture.Contains(item.name) ? FoodType.GOOD : FoodType.BAD);
                 SetTexture(item.name);
                 return;
             }
@@ -250,8 +247,8 @@ public class FlyingFood : MonoBehaviour
     {
         if (name.Contains("Bomb") && !_magic.IsPlaying())
         {
-            GameObject bmb = Instantiate(_bombEffect);
-            bmb.transform.position = transform.position;
+            GameObject explosion = Instantiate(_bombEffect);
+            explosion.transform.position = transform.position;
             AudioPlayer.instance.PlaySound(Sound.BOMB);
         }
         Cheburek.Instance.MagicEye(false);
@@ -276,19 +273,19 @@ public class FlyingFood : MonoBehaviour
                 sideCoef = 90f;
                 break;
         }
-        Vector3 distance = new Vector3(sideCoef, -400f, 0f);
-        Vector3 velocity = (distance - position - _acceleration * _travelTime * _travelTime / 2f) / _travelTime;
+        Vector3 endPos = new Vector3(sideCoef, -400f, 0f);
+        Vector3 velocity = (endPos - position - _acceleration * _travelTime * _travelTime / 2f) / _travelTime;
         int rotateZ = Random.Range(-50, 50);
-        Color normalized = new Color(0f, 0f, 0f, 0f);
+        Color fadeColor = new Color(0f, 0f, 0f, 0f);
         float startTime = Time.time;
         float currentTime = Time.time - startTime;
         while (currentTime <= _travelTime)
         {
             currentTransform.Rotate(0f, 0f, rotateZ * Time.deltaTime * tempMoveSpeed);
             currentTransform.position = (_acceleration * currentTime * currentTime / 2f + velocity * currentTime + position);
-            float alpa = currentTime / _travelTime;
-            normalized.a = Mathf.Lerp(-0.7f, 0.5f, alpa);
-            float scale = Mathf.Lerp(2f, 0.75f, alpa);
+            float progress = currentTime / _travelTime;
+            fadeColor.a = Mathf.Lerp(-0.7f, 0.5f, progress);
+            float scale = Mathf.Lerp(2f, 0.75f, progress);
             if (scale < 0f)
             {
                 scale = 0f;
@@ -344,8 +341,8 @@ public class FlyingFood : MonoBehaviour
             }
             myTransform.localScale = new Vector3(1f, 1f, 1f);
             _type = FoodType.GOOD;
-            List<ItemsRandom> goodApples = Stats.instance.levelsConfig[Stats.instance.currentLevel].itemsGoodRandoms.FindAll(c => c.random > 0);
-            SetTexture(goodApples[Random.Range(0, goodApples.Count)].name);
+            List<ItemsRandom> goodItems = Stats.instance.levelsConfig[Stats.instance.currentLevel].itemsGoodRandoms.FindAll(c => c.random > 0);
+            SetTexture(goodItems[Random.Range(0, goodItems.Count)].name);
             _magic.Stop();
             _magic.GetComponent<Renderer>().enabled = false;
             Cheburek.Instance.HatBlink();
@@ -427,8 +424,7 @@ public class FlyingFood : MonoBehaviour
         float currentTime = 0f;
         while (t <= 1f)
         {
-            Vector3 pos = myTransform.position;
-            pos = Vector2.Lerp(from, to, t);
+            Vector3 pos = Vector2.Lerp(from, to, t);
             pos.z = myTransform.position.z;
             myTransform.position = pos;
 

@@ -34,11 +34,10 @@ public class Food : MonoBehaviour
         float i = 0f;
         while (i <= 1f)
         {
-            Vector3 pos = myTransform.position;
-            pos = Vector2.Lerp(fromPos, toPos, i);
+            Vector3 pos = Vector2.Lerp(fromPos, toPos, i);
             pos.z = myTransform.position.z;
             myTransform.position = pos;
-            myTransform.Rotate(0f, 0f, ((float)rotation * Time.deltaTime));
+            myTransform.Rotate(0f, 0f, (rotation * Time.deltaTime));
 
             _sprite.scale = Vector2.one * Mathf.Lerp(fromScale, toScale, i);
 
@@ -70,12 +69,11 @@ public class Food : MonoBehaviour
         float i = 0f;
         while (i <= 1f)
         {
-            Vector3 pos = myTransform.position;
-            pos = Vector2.Lerp(fromPos, toPos, i);
+            Vector3 pos = Vector2.Lerp(fromPos, toPos, i);
             pos.z = myTransform.position.z;
             myTransform.position = pos;
 
-            myTransform.Rotate(0f, 0f, ((float)rotation * Time.deltaTime));
+            myTransform.Rotate(0f, 0f, (rotation * Time.deltaTime));
 
             _sprite.scale = Vector2.one * Mathf.Lerp(fromScale, toScale, i);
 
@@ -115,10 +113,9 @@ public class Food : MonoBehaviour
 
     public void SetTexture(string texture)
     {
-        int indx = -1;
         for (int i = 0; i < _atlases.Length; i++)
         {
-            indx = _atlases[i].GetIndexByName(texture);
+            int indx = _atlases[i].GetIndexByName(texture);
             if (indx != -1)
             {
                 if (_sprite != null)

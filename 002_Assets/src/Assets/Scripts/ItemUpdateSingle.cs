@@ -219,7 +219,7 @@ public class ItemUpdateSingle : MonoBehaviour
         }
 
 
-        button.onUp += ButtonOnDown;
+        button.onUp += ButtonOnUp;
 
         font.text = price[0].ToString();
 
@@ -227,7 +227,7 @@ public class ItemUpdateSingle : MonoBehaviour
 
         OnEnable();
 
-        buttonOpen.onDown += ButtonOpenOnUp;
+        buttonOpen.onDown += ButtonOpenOnDown;
     }
 
     void OnEnable()
@@ -248,9 +248,9 @@ public class ItemUpdateSingle : MonoBehaviour
             hh.Level = lvl;
             updateLevel = lvl;
 
-            bool tmp = Stats.instance.hats.Find(c => c.name == hh.name).isBought;
+            bool hatBought = Stats.instance.hats.Find(c => c.name == hh.name).isBought;
 
-            if (tmp)
+            if (hatBought)
             {
                 SetLevelIndicator();
                 if (hh.name == "krug")
@@ -276,7 +276,7 @@ public class ItemUpdateSingle : MonoBehaviour
         bg_big_panel.SetActiveRecursively(false);
     }
 
-    void ButtonOpenOnUp()
+    void ButtonOpenOnDown()
     {
         CorrectHeight();
         StartCoroutine("Open", !isOpen);
@@ -337,7 +337,7 @@ public class ItemUpdateSingle : MonoBehaviour
         }
     }
 
-    void ButtonOnDown()
+    void ButtonOnUp()
     {
         if (popupConfirm == null)
         {
@@ -350,9 +350,9 @@ public class ItemUpdateSingle : MonoBehaviour
         popupConfirm.Bought += PopupConfirmBought;
     }
 
-    void PopupConfirmBought(bool obj)
+    void PopupConfirmBought(bool confirmed)
     {
-        if (obj)
+        if (confirmed)
         {
             if (Stats.instance.GetMoney() - price[updateLevel] < 0)
             {
@@ -423,10 +423,10 @@ public class ItemUpdateSingle : MonoBehaviour
         }
     }
 
-    IEnumerator Open(bool p)
+    IEnumerator Open(bool open)
     {
         canOpen = false;
-        buttonOpen.enabled = !p;
+        buttonOpen.enabled = !open;
         float duration = 0.2f;
         float t = 0f;
         float elapsedTime = 0.0f;
@@ -434,7 +434,7 @@ public class ItemUpdateSingle : MonoBehaviour
         float from;
         float to;
 
-        if (p)
+        if (open)
         {
             from = 0;
             to = 1;
@@ -445,9 +445,9 @@ public class ItemUpdateSingle : MonoBehaviour
             to = 0;
         }
 
-        if (!p)
+        if (!open)
         {
-            bg_big_panel.gameObject.SetActiveRecursively(p);
+            bg_big_panel.gameObject.SetActiveRecursively(open);
         }
 
         while (t <= 1.0f)
@@ -465,12 +465,12 @@ public class ItemUpdateSingle : MonoBehaviour
         c2.a = to;
         bg_big.color = c2;
 
-        if (p)
+        if (open)
         {
-            bg_big_panel.gameObject.SetActiveRecursively(p);
+            bg_big_panel.gameObject.SetActiveRecursively(open);
         }
         canOpen = true;
-        isOpen = p;
+        isOpen = open;
 
     }
 
@@ -499,9 +499,7 @@ public class ItemUpdateSingle : MonoBehaviour
 
     void SetSpriteTexture(exSprite sprite, string texture)
     {
-        int textureIndex = -1;
-
-        textureIndex = atlas.GetIndexByName(texture);
+        int textureIndex = atlas.GetIndexByName(texture);
 
         if (textureIndex != -1)
         {

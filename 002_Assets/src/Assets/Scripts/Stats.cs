@@ -98,23 +98,23 @@ public class LevelParamets
         itemsNewBadRandoms = new List<ItemsRandom>();
         itemsNewGoodRandoms = new List<ItemsRandom>();
 
-        foreach ( var VARIABLE in _newGoodFoodTextures )
+        foreach ( var newGoodFoodTexture in _newGoodFoodTextures )
         {
-            itemsNewGoodRandoms.Add( new ItemsRandom(VARIABLE, 0));
+            itemsNewGoodRandoms.Add( new ItemsRandom(newGoodFoodTexture, 0));
         }
 
-        foreach ( var VARIABLE in _newBadFoodTextures )
+        foreach ( var newBadFoodTexture in _newBadFoodTextures )
         {
-            itemsNewBadRandoms.Add(new ItemsRandom( VARIABLE, 0));
+            itemsNewBadRandoms.Add(new ItemsRandom( newBadFoodTexture, 0));
         }
 
         foreach ( var goodFoodTexture in _goodFoodTextures )
         {
             itemsGoodRandoms.Add( new ItemsRandom(goodFoodTexture, 0));
         }
-        foreach ( var goodFoodTexture in _badFoodTextures )
+        foreach ( var badFoodTexture in _badFoodTextures )
         {
-            itemsBadRandoms.Add(new ItemsRandom( goodFoodTexture, 0));
+            itemsBadRandoms.Add(new ItemsRandom( badFoodTexture, 0));
         }
     }
 
@@ -428,11 +428,7 @@ public class Stats : MonoBehaviour
 
     public string GetAchivmentIdByLocalizedName(string rusName)
     {
-        string engName = "10 in a row";
-
-        engName = instance.achivments.Find(c => c.name == engName).name;
-
-        return engName;
+        return instance.achivments.Find(c => c.name == "10 in a row").name;
     }
 
     private void SetPaidVersion()
@@ -466,12 +462,12 @@ public class Stats : MonoBehaviour
 
     public void SaveInvetnory()
     {
-        foreach (HatsHolder hatse in hats)
+        foreach (HatsHolder hat in hats)
         {
-            PlayerPrefs.SetString(hatse.name, hatse.name);
-            PlayerPrefs.SetInt(hatse.name + "level", hatse.Level);
-            PlayerPrefs.SetInt(hatse.name + "isBought", hatse.isBought ? 1 : 0);
-            PlayerPrefs.SetInt(hatse.name + "isEquipped", hatse.Equipped ? 1 : 0);
+            PlayerPrefs.SetString(hat.name, hat.name);
+            PlayerPrefs.SetInt(hat.name + "level", hat.Level);
+            PlayerPrefs.SetInt(hat.name + "isBought", hat.isBought ? 1 : 0);
+            PlayerPrefs.SetInt(hat.name + "isEquipped", hat.Equipped ? 1 : 0);
         }
 
         foreach (UpdatesHolder updatesHolder in updates)
@@ -486,11 +482,11 @@ public class Stats : MonoBehaviour
 
     public void LoadInvetnory()
     {
-        foreach (HatsHolder hatse in hats)
+        foreach (HatsHolder hat in hats)
         {
-            hatse.level = (PlayerPrefs.GetInt(hatse.name + "level", 0));
-            hatse.isBought = PlayerPrefs.GetInt(hatse.name + "isBought", 0) == 0 ? false : true;
-            hatse.Equipped = PlayerPrefs.GetInt(hatse.name + "isEquipped", 0) == 0 ? false : true;
+            hat.level = (PlayerPrefs.GetInt(hat.name + "level", 0));
+            hat.isBought = PlayerPrefs.GetInt(hat.name + "isBought", 0) == 0 ? false : true;
+            hat.Equipped = PlayerPrefs.GetInt(hat.name + "isEquipped", 0) == 0 ? false : true;
         }
 
         foreach (UpdatesHolder updatesHolder in updates)
@@ -503,8 +499,7 @@ public class Stats : MonoBehaviour
 
     public int GetHighTimeForScore()
     {
-        int time = PlayerPrefs.GetInt("SurvTime" + this.currentZoneNumber, 0);
-        return time;
+        return PlayerPrefs.GetInt("SurvTime" + this.currentZoneNumber, 0);
     }
 
     public void SetHighTimeForScore(int time)
@@ -522,12 +517,12 @@ public class Stats : MonoBehaviour
         }
     }
 
-    public int GetLevelStartByNumber()
+    public int GetLevelStarsByNumber()
     {
         return starsForLevel[currentLevel];
     }
 
-    public int GetLevelStartByNumber( int numberLevel )
+    public int GetLevelStarsByNumber( int numberLevel )
     {
         return starsForLevel[numberLevel];
     }
@@ -542,7 +537,7 @@ public class Stats : MonoBehaviour
         }
     }
 
-    public int GetZoneStartByNumber(int numberZone)
+    public int GetZoneStarsByNumber(int numberZone)
     {
         return starsForZone[numberZone];
     }
@@ -690,35 +685,35 @@ public class Stats : MonoBehaviour
         Instantiate( t );
     }
 
-    private static bool[][] bools;
+    private static bool[][] tipShown;
 
     private void OnLevelWasLoaded(int levelNo)
     {
-        if (bools == null)
+        if (tipShown == null)
         {
-            bools = new bool[levelsConfig.Length][];
+            tipShown = new bool[levelsConfig.Length][];
 
-            for (int i = 0; i < bools.Length; i++)
+            for (int i = 0; i < tipShown.Length; i++)
             {
-                bools[i] = new bool[_tips.Count];
+                tipShown[i] = new bool[_tips.Count];
             }
         }
     }
 
     public bool WasShown( TipType tt )
     {
-       return bools[currentLevel][(int)tt];
+       return tipShown[currentLevel][(int)tt];
     }
 
     public void SetTipShown(TipType tt)
     {
-        bools[currentLevel][(int) tt] = true;
+        tipShown[currentLevel][(int) tt] = true;
 
         if (tt == TipType.t10)
         {
-            foreach (bool[] bool1 in bools)
+            foreach (bool[] levelTipShown in tipShown)
             {
-                bool1[(int)tt] = true;
+                levelTipShown[(int)tt] = true;
             }
         }
     }

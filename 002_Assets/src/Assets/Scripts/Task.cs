@@ -104,9 +104,7 @@ public class Task : MonoBehaviour
 
     public void SetSpriteAndCount()
     {
-        int id = -1;
-
-        id = _atlas.GetIndexByName(this._taskItemName);
+        int id = _atlas.GetIndexByName(this._taskItemName);
 
         this._sprite.SetSprite(this._atlas, id);
         this._font.text = this._count.ToString();

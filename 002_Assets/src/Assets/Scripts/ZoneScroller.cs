@@ -224,7 +224,7 @@ public class ZoneScroller : MonoBehaviour
 			int levelIndex = 0;
 			foreach (LevelIcon levelIcon in this._levelIcons)
 			{
-				levelIcon.starCount = Stats.instance.GetLevelStartByNumber(16 * zoneIcon.zoneNumber + levelIndex++);
+				levelIcon.starCount = Stats.instance.GetLevelStarsByNumber(16 * zoneIcon.zoneNumber + levelIndex++);
 			}
 			float offset = Mathf.Abs(this._panelZones.localPosition.x % ZONE_ICON_OFFSET);
 			if (offset >= 0f && offset <= 10f)

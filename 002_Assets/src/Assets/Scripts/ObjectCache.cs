@@ -18,7 +18,7 @@ public class ObjectCache
 		this.objects = new List<GameObject>(this.cacheSize);
 		for (int i = 0; i < this.cacheSize; i++)
 		{
-			this.objects.Add((GameObject)UnityEngine.Object.Instantiate(this.prefab));
+			this.objects.Add(UnityEngine.Object.Instantiate(this.prefab));
 			this.objects[i].SetActiveRecursively(false);
 			this.objects[i].name += i;
 		}
@@ -38,13 +38,13 @@ public class ObjectCache
 		}
 		if (gameObject.active)
 		{
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(this.prefab);
-			this.objects.Add(gameObject2);
-			int num = this.objects.FindIndex((GameObject c) => c.Equals(gameObject2));
-			this.objects[num].name += num;
+			GameObject newObject = UnityEngine.Object.Instantiate(this.prefab);
+			this.objects.Add(newObject);
+			int index = this.objects.FindIndex((GameObject c) => c.Equals(newObject));
+			this.objects[index].name += index;
 			this.cacheSize++;
-			Spawner.spawner.activeCachedObjects[gameObject2] = false;
-			return gameObject2;
+			Spawner.spawner.activeCachedObjects[newObject] = false;
+			return newObject;
 		}
 		this.cacheIndex = (this.cacheIndex + 1) % this.cacheSize;
 		return gameObject;
