@@ -9,7 +9,7 @@ public class EggBreaker : MonoBehaviour
     void Awake()
     {
         this.gameObject.SetActive(false);
-		this.gameObject.gameObject.SetActive(true);
+		this.gameObject.SetActive(true);
         _talk.gameObject.SetActive(true);
 		EggBreaker.canBreak = false;
     }
@@ -118,9 +118,7 @@ public class EggBreaker : MonoBehaviour
 
     void SetSpriteTexture(exSprite sprite, string texture)
     {
-        int index = -1;
-
-        index = _eggAtlas.GetIndexByName(texture);
+        int index = _eggAtlas.GetIndexByName(texture);
 
         if (index != -1)
         {

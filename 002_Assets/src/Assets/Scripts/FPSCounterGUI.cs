@@ -21,8 +21,8 @@ public class FPSCounterGUI : MonoBehaviour
 		this.frames++;
 		if (this.timeleft <= 0.0)
 		{
-			float num = this.accum / (float)this.frames;
-			this.label.text = string.Format("{0:F2}", num);
+			float fps = this.accum / this.frames;
+			this.label.text = string.Format("{0:F2}", fps);
 			this.timeleft = this.updateInterval;
 			this.accum = 0f;
 			this.frames = 0;

@@ -196,7 +196,7 @@ public class GameController : MonoBehaviour
 		from = _clockArrow.localRotation;
 		to = Quaternion.Euler(new Vector3(0, 0, 1));
 		
-		bool bud = false;
+		bool alarmStarted = false;
 		
 		while (t <= 1f)
 		{
@@ -206,9 +206,9 @@ public class GameController : MonoBehaviour
 			_currentTime += Time.deltaTime;
 			t = 2f * _currentTime / duration - 1f;
 			
-			if(duration - _currentTime <= 3 && !bud)
+			if(duration - _currentTime <= 3 && !alarmStarted)
 			{
-				bud = true;
+				alarmStarted = true;
 				AudioPlayer.instance.sound2On = true;
 			}
 				
@@ -241,9 +241,7 @@ public class GameController : MonoBehaviour
 	
 	private void SetStatusBarTexture(string texture)
 	{
-		int index = -1;
-		
-		index = _atlas.GetIndexByName(texture);
+		int index = _atlas.GetIndexByName(texture);
 		
 		if(index != -1){
 			_progressBar.SetSprite(_atlas, index);
@@ -291,9 +289,9 @@ public class GameController : MonoBehaviour
 		}
 	}
 	
-	private void OnCombo(int score)
+	private void OnCombo(int combo)
 	{
-		if(score == 1)
+		if(combo == 1)
 		{
 			StartCoroutine(cor_StopCombo());
 			return;

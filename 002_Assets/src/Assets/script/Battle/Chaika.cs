@@ -40,10 +40,10 @@ public class Chaika : MonoBehaviour {
 		}
 	}
 
-	private IEnumerator Move(object[] obj)
+	private IEnumerator Move(object[] args)
 	{
-		Vector2 startPos = (Vector2)(Vector3)obj[0];
-		Vector2 endPos = (Vector2)obj[1];
+		Vector2 startPos = (Vector2)(Vector3)args[0];
+		Vector2 endPos = (Vector2)args[1];
 
 		float speed = Random.Range(0.2f, 0.5f);
 
@@ -82,7 +82,7 @@ public class Chaika : MonoBehaviour {
 		endPos.y += 40f;
 
 		Vector3 startScale = new Vector3(0.25f, 0.25f, 1f);
-		Vector3 endPosScale = Vector3.one;
+		Vector3 endScale = Vector3.one;
 
 		float t = 0f;
 		float speed = Random.Range(1f, 1.2f);
@@ -92,12 +92,12 @@ public class Chaika : MonoBehaviour {
 		while(t != 1f)
 		{
 			_transform.position = Vector2.Lerp(startPos, endPos, t);
-			_transform.localScale = Vector3.Lerp(startScale, endPosScale, t);
+			_transform.localScale = Vector3.Lerp(startScale, endScale, t);
 			t += Time.deltaTime * speed;
 			t = Mathf.Clamp01(t);
 			yield return null;
 		}
-		_transform.localScale = endPosScale;
+		_transform.localScale = endScale;
 
 		if(Mathf.Abs(transform.position.x - Cheburek.Instance.transform.position.x) < 100f)
 		{
@@ -151,16 +151,16 @@ public class Chaika : MonoBehaviour {
 		currentTime = 0f;
 		
 		Vector3 pos = Vector3.one;
-		float from = 900f;
+		float yTo = 900f;
 		float xTo = Random.Range(-300f, 300f);
 		float xFrom = transform.position.x;
-		float to = -85f;
+		float yFrom = -85f;
 		float duration = 1f;
 		
 		while(t <= 1f)
 		{
 			pos = _transform.position;
-			pos.y = Mathf.Lerp(to, from, t);
+			pos.y = Mathf.Lerp(yFrom, yTo, t);
 			pos.x = Mathf.Lerp(xFrom, xTo, t);
 			_transform.position = pos;
 			
@@ -176,16 +176,16 @@ public class Chaika : MonoBehaviour {
 			currentTime = 0f;
 			
 			Vector3 pos = Vector3.one;
-			float from = 900f;
+			float yTo = 900f;
 			float xTo = Random.Range(-300f, 300f);
 			float xFrom = transform.position.x;
-			float to = -85f;
+			float yFrom = -85f;
 			float duration = 1f;
 			
 			while(t <= 1f)
 			{
 				pos = transform.position;
-				pos.y = Mathf.Lerp(to, from, t);
+				pos.y = Mathf.Lerp(yFrom, yTo, t);
 				pos.x = Mathf.Lerp(xFrom, xTo, t);
 				transform.position = pos;
 				
@@ -208,7 +208,7 @@ public class Chaika : MonoBehaviour {
 
 		while(true)
 		{
-			_game.SetScore(_game.score, -(float)Game.MAX_SCORE * 0.075f);
+			_game.SetScore(_game.score, -Game.MAX_SCORE * 0.075f);
 
 			pos = transform.localPosition;
 			pos.y = 36 + Cheburek.Instance.GetBody().height;

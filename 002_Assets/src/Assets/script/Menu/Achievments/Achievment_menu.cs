@@ -90,8 +90,7 @@ public class Achievment_menu : MonoBehaviour
 		                achName = Stats.instance.achivmentsRus [index];
 		
 						if (achName.Length > 25) {
-								int end = 0;
-								end = 25;
+								int end = 25;
 								while (end >= 0 && achName [end] != ' ') {
 					
 										end--;
@@ -186,8 +185,7 @@ public class Achievment_menu : MonoBehaviour
 
 				if (t.Length > 20)
 				{
-						int end = 0;
-						end = 20;
+						int end = 20;
 						while (end >= 0 && t[end] != ' ')
 						{
 								end--;
@@ -262,8 +260,7 @@ public class Achievment_menu : MonoBehaviour
 
 		void SetSpriteTexture(exSprite sprite, string texture)
 		{
-				var index  = -1;
-				index = atlas.GetIndexByName(texture);
+				var index = atlas.GetIndexByName(texture);
 				if (index != -1)
 				{
 						if (sprite != null)
@@ -286,17 +283,17 @@ public class Achievment_menu : MonoBehaviour
 			achActive = false;
 		}
 		
-		private IEnumerator Open(bool p)
+		private IEnumerator Open(bool open)
 		{
 				isBlock = true;
-				onState(p,this);
+				onState(open,this);
 		const float duration = 0.2f;
 		float t = 0f;
 		var elapsedTime = 0f;
 		var lastTime = Time.realtimeSinceStartup;
 		float from;
 		float to;
-		if (p)
+		if (open)
 		{
 				from = 0f;
 				to = 1f;
@@ -306,9 +303,9 @@ public class Achievment_menu : MonoBehaviour
 				from = 1f;
 				to = 0f;
 		}
-		if (!p)
+		if (!open)
 		{
-				fortext.SetActiveRecursively(p);
+				fortext.SetActiveRecursively(open);
 		}
 		while (t <= 1f)
 		{
@@ -323,11 +320,11 @@ public class Achievment_menu : MonoBehaviour
 		Color color2 = bg_big.color;
 		color2.a = to;
 		bg_big.color = color2;
-		if (p)
+		if (open)
 		{
-				fortext.SetActiveRecursively(p);
+				fortext.SetActiveRecursively(open);
 		}
-		isOpen = p;
+		isOpen = open;
 		isBlock = false;
 		}
 
@@ -351,8 +348,7 @@ public class Achievment_menu : MonoBehaviour
 		IEnumerator enumerator;
 		if (!isOpen)
 		{
-			IEnumerator enumerator2 = Open(true);
-			enumerator = enumerator2;
+			enumerator = Open(true);
 		}
 		else
 		{
