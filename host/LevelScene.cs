@@ -1,4 +1,4 @@
-// The "test" scene (a level) and the "comix" scene (the comic before level 1), as scenes.md lists them.
+// The "test" scene (a level) and the "comix" scene (the comic before level 1).
 // Layout: a flying food ends at (x, -400, 0); Cheburek's parent stands at y -215 and Game puts him
 // at local y -185, so he eats what lands within 75 of him.
 using UnityEngine;

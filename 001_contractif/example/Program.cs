@@ -1,4 +1,4 @@
-// Example of the ContractIf library (job J21): each check once where it holds, once where it fails.
+// Example of the ContractIf library: each check once where it holds, once where it fails.
 using System;
 
 int[] numbers = { 1, 2, 3 };

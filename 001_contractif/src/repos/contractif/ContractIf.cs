@@ -49,7 +49,7 @@ public static class Contract
 	public static void AssertEquals(Object obj, Object val, string message=null)
 	{
 		if (!obj.Equals(val))
-			ThrowWithMessage(string.Format("Arguments of must be equal."), message);
+			ThrowWithMessage("Arguments of must be equal.", message);
 	}
 
 
