@@ -989,9 +989,9 @@ public class Game : MonoBehaviour
         StartCoroutine(cor_Finish(false));
     }
 
-    private void CheburekPlayerOnMagic(bool obj)
+    private void CheburekPlayerOnMagic(bool isMagic)
     {
-        if (obj)
+        if (isMagic)
             StartCoroutine("cor_MagicDamage");
         else
             StopCoroutine("cor_MagicDamage");
